@@ -1,0 +1,4 @@
+public enum Direct {
+	Right = 0,
+	Left = 1
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+using LitJson;
+using com.garvenix.texas.entity;
+
+public class RoomList : MonoBehaviour
+{
+	public Text roomText; 
+	public Text typeText; 
+	public Text betText; 
+	public Text rangeText; 
+	public Text countText;
+    public Transform selectSprite;
+
+	// Use this for initialization
+	void Start ()
+	{
+	}
+
+    public void Select() {
+        selectSprite.gameObject.SetActive(true);
+    }
+    public void Deselect() {
+        selectSprite.gameObject.SetActive(false);
+    }
+	// Update is called once per frame
+	void Update ()
+	{
+	}
+
+	void onClick (GameObject go)
+	{
+        Select();
+	}
+
+}

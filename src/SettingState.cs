@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SettingState : MonoBehaviour{
+
+	public enum State{
+		TAB
+	};
+}
