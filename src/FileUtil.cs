@@ -146,8 +146,12 @@ public class FileUtil: MonoBehaviour{
 
 				PublishConfig.init(channel,payChannel,packageName,logos);
 			}
+			else
+			{
+				PublishConfig.init(null,null,null,null);
+			}
 			
-			PConfigs.getInstance();
+			PConfigs.getInstance().onAppStart();
 		});
 	}
 

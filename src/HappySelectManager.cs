@@ -40,7 +40,7 @@ public class HappySelectManager {
 
     public void hide() { 
         isShowed = false;
-        AudioManager.getInstance().playCurSceneMusicDelay();
+        AudioManager.getInstance().playCurSceneMusicDelay(1);
         AudioManager.getInstance().playSound("sound/返回1");
         DialogGlobal.hideHappySelectView();
     }

@@ -65,7 +65,7 @@ public class LeisureManager
     public void show(bool flg = true) { DialogGlobal.showLeisureSelectView(flg); }
     public void hide()
     {
-        AudioManager.getInstance().playCurSceneMusicDelay();
+        AudioManager.getInstance().playCurSceneMusicDelay(1);
         DialogGlobal.hideLeisureSelectView();
     }
 

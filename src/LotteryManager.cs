@@ -218,7 +218,7 @@ public class LotteryManager
 
     public void hide()
     {
-        AudioManager.getInstance().playCurSceneMusicDelay();
+        AudioManager.getInstance().playCurSceneMusicDelay(1);
         
         DialogGlobal.hideLotteryView();
     }

@@ -22,6 +22,7 @@ public class Navigator : MonoBehaviour {
 	public bool canSelect =false;
 	public bool iskeyPress = false;
 	public bool isEdge = false;
+	public com.garvenix.texas.ui.entity.TouchManager.Priority m_Priority;
 
 	bool isLock = false;
 	bool isMarkUnlock = false;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using com.garvenix.texas.ui.scene;
-using com.garvenix.texas.ui.dialog;
 using LitJson;
 public class ProductList : MonoBehaviour {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using com.garvenix.texas.entity;
 
 public class RoomList : MonoBehaviour
 {

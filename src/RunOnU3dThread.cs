@@ -10,6 +10,7 @@ public class RunOnU3dThread : MonoBehaviour {
 	void Awake () 
 	{
 		m_instance = this;
+		DontDestroyOnLoad(gameObject);
 
 		m_EventFunc = new List<System.Action> ();
 	}

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Collections;
 using com.garvenix.texas.net;
-using com.garvenix.texas.gamedata;
 using com.garvenix.texas.ui.scene;
-using com.garvenix.texas.data;
-using com.garvenix.poker;
-using com.garvenix.ddz;
 
 /**
  * 任务管理器

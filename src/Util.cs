@@ -5,7 +5,6 @@ using System;
 using System.Security.Cryptography;
 using LitJson;
 using System.Text.RegularExpressions;
-using com.garvenix.texas.data;
 using com.garvenix.texas.ui.scene;
 using ZXing;
 

@@ -42,7 +42,7 @@ namespace com.garvenix.texas.sdk{
 					if(sp.Length == 2){
 						string funcname = sp[0];
 						string args0 = sp[1];
-						MethodInfo funcInfo = curSDKObject.GetType().GetMethod(funcname, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+						MethodInfo funcInfo = curSDKObject.GetType().GetMethod(funcname, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 						if(funcInfo != null){
 							Debug.Log("call func:" + funcname + " " + args0);
 							funcInfo.Invoke(curSDKObject, new object[]{args0});
@@ -51,7 +51,7 @@ namespace com.garvenix.texas.sdk{
 					}
 					else if(sp.Length == 1){
 						string funcname = sp[0];
-						MethodInfo funcInfo = curSDKObject.GetType().GetMethod(funcname, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+						MethodInfo funcInfo = curSDKObject.GetType().GetMethod(funcname, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
 						if(funcInfo != null){
 							Debug.Log("call func:" + funcname + " not args");
 							funcInfo.Invoke(curSDKObject, null);

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using com.garvenix.texas.ui.scene;
 using com.garvenix.texas.net;
 using com.garvenix.texas.ui.entity;
-using com.garvenix.texas.ui.component;
 
 
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.EventSystems;
-using com.garvenix.texas.rule.context;
 
 namespace com.garvenix.texas.ui.entity{
 

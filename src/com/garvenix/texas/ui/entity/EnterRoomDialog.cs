@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using com.norrotia.utils;
 
 // 入场盲注界面
 namespace com.garvenix.texas.ui.entity

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using com.norrotia.utils;
 
 namespace com.garvenix.texas.ui.entity
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using UnityEngine.UI;
-using com.garvenix.ui;
 
 namespace com.garvenix.texas.ui.entity
 {

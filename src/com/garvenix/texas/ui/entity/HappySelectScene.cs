@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using com.garvenix.texas.ui.scene;
 using com.garvenix.texas.ui.entity;
-using com.garvenix.texas.utils;
 using com.garvenix.texas.net;
 using UnityEngine.UI;
 using UnityEngine;

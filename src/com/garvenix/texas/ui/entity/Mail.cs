@@ -59,7 +59,7 @@ namespace com.garvenix.texas.ui.entity
                 strQrcode = Regex.Replace(strQrcode, @"</qrcode>.*", string.Empty);
                 Debug.Log("qrcode:" + strQrcode);
 
-                if (com.garvenix.util.PublishConfig.bMobilePlatform)
+                if (PublishConfig.bMobilePlatform)
                 {
                     hasItems = true;
                     ui_qrcode.gameObject.SetActive(false);

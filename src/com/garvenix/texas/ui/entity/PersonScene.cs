@@ -17,11 +17,8 @@ using System;
 using DG.Tweening;
 using System.Text.RegularExpressions;
 using com.garvenix.texas.net;
-using WebSocketSharp;
 using com.garvenix.texas.sdk;
 using com.garvenix.texas.ui.scene;
-using com.garvenix.texas.ui.proto;
-using com.garvenix.texas.util;
 using EventSystem = UnityEngine.EventSystems.EventSystem;
 using PointerEventData = UnityEngine.EventSystems.PointerEventData;
 
@@ -985,7 +982,7 @@ namespace com.garvenix.texas.ui.entity
                     {
                         for (int j = 0; j < bs.activeSprites.Length; j++)
                         {
-                            Image img = bs.activeSprites[j];
+                            Transform img = bs.activeSprites[j];
                             if (img != null)
                                 img.gameObject.SetActive(false);
                         }

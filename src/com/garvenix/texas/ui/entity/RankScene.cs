@@ -244,7 +244,7 @@ namespace com.garvenix.texas.ui.entity
 			//第一次为了及时取到数据先取一次，防止异常状态
 			StartCoroutine(Util.DelayToDo(delegate() 
 			                              {
-				SocketGlobal.sendData(CMDType.SYSTEM, SystemCodes.RANK_REQUEST, null);
+				SocketGlobal.sendData(CMDType.SYSTEM, (int)SystemProtocols.RANK, null);
 			}, first ? 0.5f : 120.0f));
 		}
 

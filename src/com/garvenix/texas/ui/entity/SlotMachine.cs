@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.garvenix.common;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 namespace com.garvenix.texas.ui.entity
 {
-	using com.garvenix.texas.interfaces;
 	using com.garvenix.texas.net;
 	using com.garvenix.texas.ui.scene;
 	using DG.Tweening;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using com.google;
 using com.garvenix.texas.net;
 using com.garvenix.texas.ui.scene;
 

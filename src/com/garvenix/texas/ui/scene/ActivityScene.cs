@@ -1,7 +1,5 @@
 using UnityEngine;
 using com.garvenix.texas.ui.entity;
-using com.garvenix.texas.ui.layout;
-using com.garvenix.texas.ui.popup;
 
 namespace com.garvenix.texas.ui.scene{
 	public class ActivityScene : BaseScene {

@@ -1257,7 +1257,7 @@ namespace com.garvenix.texas.ui.scene
 			keymap_left_bottom_pop1["13"] = keymap_action_13;
 
 
-			navigator.setKeyMap(new com.garvenix.texas.net.KeyMap(keymap_left_bottom_pop1));
+			navigator.setKeyMap(new KeyMap(keymap_left_bottom_pop1));
 			
 			// Both delegate arrays are sized from the button list, and indexes 0 to 13 are filled
 			// below, so the list needs at least 14 buttons.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.garvenix.texas.ui.entity;
 using com.garvenix.texas.net;
-using com.garvenix.texas.utils;
 
 
 namespace com.garvenix.texas.ui.scene{

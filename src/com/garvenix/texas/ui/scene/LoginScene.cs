@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using MiniJSON;
 using System.Collections;
 using com.garvenix.texas.sdk;
 using com.garvenix.texas.net;
 using com.garvenix.texas.ui.entity;
-using com.garvenix.texas.util;
-using com.garvenix.texas.entity;
 using com.garvenix.texas.ui.scene;
 using DG.Tweening;
 

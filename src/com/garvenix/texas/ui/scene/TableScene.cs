@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using com.garvenix.texas.util;
 using com.garvenix.texas.net;
 using com.garvenix.texas.ui.entity;
-using com.garvenix.texas.net.proto;
 using DG.Tweening;
 
 namespace com.garvenix.texas.ui.scene
@@ -277,7 +275,7 @@ namespace com.garvenix.texas.ui.scene
 
 		private int debugRotate;
 
-		public bool isHandleable
+		public override bool isHandleable
 		{
 			get
 			{

@@ -1,13 +1,9 @@
 using UnityEngine;
-using com.garvenix.game;
 using UnityEngine.UI;
 
 using KeyCode = UnityEngine.KeyCode;
-using com.garvenix.utils;
-using e2.context;
 using System;
 using System.Net.NetworkInformation;
-using com.garvenix.anim.tween;
 
 using Environment = System.Environment;
 

@@ -359,7 +359,7 @@ namespace com.garvenix.texas.ui.scene
 				_params.Add ("q", 1);
 			}
 
-			SocketGlobal.sendData(CMDType.SYSTEM, SystemCodes.ENTER, _params);
+			SocketGlobal.sendData(CMDType.SYSTEM, (int)SystemProtocols.ENTER_ROOM, _params);
 		}
 
 		private void doGetGuideAward ()
@@ -371,7 +371,7 @@ namespace com.garvenix.texas.ui.scene
 			bGeted = true;
 
 			Hashtable data = new Hashtable ();
-			SocketGlobal.sendData (CMDType.SYSTEM, SystemCodes.GUIDE_FINISH, data);
+			SocketGlobal.sendData (CMDType.SYSTEM, (int)SystemProtocols.SET_GUIDE, data);
 		}
 
 		/**

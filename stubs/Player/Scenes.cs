@@ -1,0 +1,147 @@
+// Stand-in for the Unity player's scenes: which scripts sit at the root of each scene the game loads by name, and
+// the inspector values (list lengths, navigator columns) the engine stand-in cannot guess when it fills empty fields.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using com.garvenix.texas.net;
+using com.garvenix.texas.ui.entity;
+using com.garvenix.texas.ui.scene;
+
+namespace UnityPlayer
+{
+    public static class Scenes
+    {
+        public const string First = "init";
+
+        // Paths as EngineHost.ArrayLengths takes them.
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            { "LoadingScene.ui_tipsIcon", 5 },
+            { "LoginScene.navigator.singleSelect.list", 2 },
+            { "LoginScene.navigator2.singleSelect.list", 5 },
+            { "LoginScene.navigator3.singleSelect.list", 6 },
+            { "LoginScene.keypad_navigator.singleSelect.list", 12 },
+            { "LoginScene.login_keypad_navigator.singleSelect.list", 15 },
+            { "HallScene.navigator.singleSelect.list", 14 },
+            { "HallScene.navigator1.singleSelect.list", 3 },
+            { "HallScene.navigator2.singleSelect.list", 2 },
+            { "HallScene.tipsDialogNavigator.singleSelect.list", 2 },
+            { "Dialog.navigator.singleSelect.list", 3 },
+            { "Shortcut.navigator.singleSelect.list", 3 },
+            { "TipsScene.ui_tips_frame", 10 },
+            { "TipsScene.ui_common_cards", 5 },
+            { "TipsScene.ui_card_user", 2 },
+            { "TipsScene.ui_card_player", 2 },
+            { "TipsScene.ui_card_player2", 2 },
+            { "TipsScene.dealerMsgButtons", 3 },
+            { "TipsScene.dealerMsgBtTexts", 3 },
+            { "TipsScene.touchTips", 3 },
+            { "QuickPayView.ui_double_wine", 3 },
+            { "QuickPayView.ui_double_icon", 3 },
+            { "QuickPayView.ui_double_sale_true", 3 },
+            { "QuickPayView.ui_double_sale_false", 3 },
+            { "QuickPayView.ui_costs", 3 },
+            { "QuickPayView.ui_values", 3 },
+            { "QuickPayView.ui_sale", 3 },
+            { "QuickPayView.navigator.singleSelect.list", 3 },
+            { "CheckInView.itemsList", 7 },
+            { "CheckInView.ui_award_items", 3 },
+            { "AwardView.ui_award_items", 3 },
+            { "LotteryView.ui_cards", 7 },
+            { "LotteryView.ui_effect", 6 },
+            { "LotteryView.ui_awards_list", 11 },
+            { "MailInfoView.ui_item_images", 3 },
+            { "MailInfoView.ui_item_nums", 3 },
+            { "MailView.navigator1.singleSelect.list", 3 },
+            { "Happy2View.m_HappyRoomInfo", 3 },
+            { "Happy2View.m_Happy2Items", 4 },
+            { "Happy2View.m_Happy2HistoryItems", 4 },
+            { "Happy2View.main_Navigator.singleSelect.list", 8 },
+            { "Happy2View.sub_Navigator.singleSelect.list", 4 },
+            { "Happy2Item.ui_item_status_icon", 3 },
+            { "Happy2HistoryItem.ui_status", 3 },
+            { "Happy2HistoryInfo.ui_status", 3 },
+            { "SNGSelectScene.roomLists", 3 },
+            { "SNGSelectScene.navigator.singleSelect.list", 6 },
+            { "SNGSelectScene.enterNavigator.singleSelect.list", 1 },
+            { "HappySelectScene.roomLists", 4 },
+            { "HappySelectScene.navigator.singleSelect.list", 6 },
+            { "PersonScene.ui_bestCards", 5 },
+            { "PersonScene.navigator.singleSelect.list", 17 },
+            { "PersonScene.navigator2.singleSelect.list", 4 },
+            { "PersonScene.navigator3.singleSelect.list", 6 },
+            { "LeisureSelectView.ui_left_bs", 2 },
+            { "LeisureSelectView.navigator.singleSelect.list", 12 },
+            { "LeisureItemInfo.ui_room_title_sprites", 5 },
+            { "EnterRoomDialog.roomTitleSprite", 7 },
+            { "MallScene.navigator.singleSelect.list", 3 },
+            { "MallScene.navigator1.singleSelect.list", 8 },
+            { "MallScene.navigator2.singleSelect.list", 8 },
+            { "MallScene.navigator3.singleSelect.list", 8 },
+            { "BagView.navigator.singleSelect.list", 10 },
+        };
+
+        // Columns of navigators whose key map is built from the inspector values; others get one column.
+        public static readonly Dictionary<string, int> Columns = new Dictionary<string, int>
+        {
+            { "LoginScene.navigator", 2 },
+            { "LoginScene.keypad_navigator", 4 },
+            { "LoginScene.login_keypad_navigator", 5 },
+            { "Dialog.navigator", 3 },
+        };
+
+        public static void Register()
+        {
+            EngineHost.NoAutoCreate(typeof(BaseScene));
+            foreach (KeyValuePair<string, int> kv in Lengths)
+                EngineHost.ArrayLengths[kv.Key] = kv.Value;
+            EngineHost.Configure = Configure;
+
+            EngineHost.RegisterScene(First, () =>
+            {
+                // The services the code finds by their static instances; FileUtil keeps this object over scene loads.
+                GameObject global = new GameObject("Global");
+                global.AddComponent<FileUtil>();
+                global.AddComponent<Util>();
+                global.AddComponent<HttpGlobal>();
+                global.AddComponent<SocketGlobal>();
+                global.AddComponent<RunOnU3dThread>();
+                global.AddComponent<TouchManager>();
+                DialogGlobal dialogs = global.AddComponent<DialogGlobal>();
+                dialogs.dialogPrefab = Resources.Load<GameObject>("common/prefab/ui_dialog").GetComponent<Dialog>();
+
+                InitScene init = Root<InitScene>();
+                GameObject checkUpdate = new GameObject("CheckUpdate");
+                checkUpdate.transform.SetParent(init.transform);
+                init.m_CheckUpdate = checkUpdate.AddComponent<CheckUpdate>();
+            });
+            EngineHost.RegisterScene("login", () => Root<LoginScene>().gameObject.AddComponent<MsgPack>());
+            EngineHost.RegisterScene("loading", () => Root<LoadingScene>());
+            EngineHost.RegisterScene("hall", () => Root<HallScene>());
+            EngineHost.RegisterScene("table", () => Root<TableScene>());
+            EngineHost.RegisterScene("tips", () => Root<TipsScene>());
+        }
+
+        // The scene's canvas: the scene script with its fade-in effect.
+        static T Root<T>() where T : BaseScene
+        {
+            GameObject go = new GameObject(typeof(T).Name);
+            T scene = go.AddComponent<T>();
+            go.AddComponent<ChangeSceneEffect>();
+            return scene;
+        }
+
+        // A navigator a scene holds takes keys (isActive) and spans its list, in one column unless Columns says more.
+        static void Configure(MonoBehaviour mb, string path)
+        {
+            Navigator nav = mb as Navigator;
+            if (nav == null) return;
+            nav.isActive = true;
+            if (nav.count == 0 && nav.singleSelect != null)
+                nav.count = nav.singleSelect.list.Length;
+            int cols;
+            if (nav.col == 0)
+                nav.col = Columns.TryGetValue(path, out cols) ? cols : 1;
+        }
+    }
+}

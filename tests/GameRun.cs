@@ -1,0 +1,104 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Server = GameServer.Server;
+
+namespace Tests
+{
+    // Starts the stand-in server in-process on free loopback ports and the game through the player, as the README does,
+    // with a copy of StreamingAssets whose proxy points at this server and a persistent folder of its own.
+    public sealed class GameRun : IDisposable
+    {
+        public readonly Server Server;
+        public readonly string Dir;
+        readonly Process player;
+        readonly StringBuilder output = new StringBuilder();
+
+        public GameRun(Action<Server> setup = null, Func<string, string> config = null, string dir = null, Server server = null)
+        {
+            Dir = dir ?? Directory.CreateTempSubdirectory("texas-").FullName;
+            Server = server;
+            if (Server == null)
+            {
+                Server = new Server { RobotDelay = 0.2 };
+                if (setup != null) setup(Server);
+                Server.Start(0, 0, Path.Combine(Dir, "server"));
+            }
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Texas.sln"))) root = Path.GetDirectoryName(root);
+            string streaming = Path.Combine(Dir, "StreamingAssets");
+            Directory.CreateDirectory(streaming);
+            foreach (string f in Directory.GetFiles(Path.Combine(root, "StreamingAssets")))
+                File.Copy(f, Path.Combine(streaming, Path.GetFileName(f)), true);
+            string publish = File.ReadAllText(Path.Combine(streaming, "PublishConfig.json"))
+                .Replace("18200", Server.HttpPort.ToString()).Replace("18206", Server.SocksPort.ToString());
+            File.WriteAllText(Path.Combine(streaming, "PublishConfig.json"), config == null ? publish : config(publish));
+
+            ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\""
+                + " --persistent \"" + Path.Combine(Dir, "player") + "\" --streaming \"" + streaming + "\"")
+            { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            player = Process.Start(psi);
+            player.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+            player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+            player.BeginOutputReadLine();
+            player.BeginErrorReadLine();
+        }
+
+        public string Output { get { lock (output) return output.ToString(); } }
+
+        public void Send(string line) { player.StandardInput.WriteLine(line); player.StandardInput.Flush(); }
+
+        // Waits until the player's output (after position from) holds text; false on time-out.
+        public bool WaitFor(string text, double seconds = 30, int from = 0)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                string o = Output;
+                if (o.IndexOf(text, Math.Min(from, o.Length), StringComparison.Ordinal) >= 0) return true;
+                if (player.HasExited) return false;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        // The current screen as the player prints it for "screen".
+        public string Screen()
+        {
+            int from = Output.Length;
+            Send("screen");
+            if (!WaitFor("--- end ---", 20, from)) return "";
+            string o = Output;
+            int start = o.IndexOf("--- screen", from, StringComparison.Ordinal);
+            int end = o.IndexOf("--- end ---", start, StringComparison.Ordinal);
+            return o.Substring(start, end - start);
+        }
+
+        // Waits until the screen of the given scene holds text.
+        public bool WaitForScreen(string scene, string text, double seconds = 30)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds && !player.HasExited)
+            {
+                string s = Screen();
+                if (s.StartsWith("--- screen " + scene + " ") && s.Contains(text)) return true;
+                Thread.Sleep(300);
+            }
+            return false;
+        }
+
+        public bool Exited(double seconds) { return player.WaitForExit(TimeSpan.FromSeconds(seconds)); }
+
+        public void Dispose()
+        {
+            if (!player.HasExited)
+            {
+                try { Send("quit"); } catch (IOException) { }
+                if (!player.WaitForExit(5000)) player.Kill(true);
+            }
+            Server.Stop();
+        }
+    }
+}
