@@ -91,7 +91,7 @@ namespace com.garvenix.texas.ui.scene
 				string code = Convert.ToString(msg["code"]);
 				string text = msg["msg"] as string ?? string.Empty;
 				Hashtable data = msg["data"] as Hashtable ?? new Hashtable();
-				if (!handleData(type, code, text, data) && !handleGlobalData(type, code, text, data))
+				if (!handleData(type, code, text, data) && !handleGlobalData(type, code, text, msg["data"]))
 				{
 					DataGlobal.queueTable.push(msg, flag);
 				}
@@ -101,14 +101,42 @@ namespace com.garvenix.texas.ui.scene
 		/// <summary>
 		/// 场景之外的处理者
 		/// </summary>
-		private bool handleGlobalData(CMDType type, string code, string msg, Hashtable data)
+		private bool handleGlobalData(CMDType type, string code, string msg, object data)
 		{
-			if (type == CMDType.SYSTEM && Util.convertToSystemCode(code) == SystemCodes.NOTIFY)
+			int c = Convert.ToInt32(code);
+			if (type == CMDType.SYSTEM && c == (int)SystemCodes.NOTIFY)
 			{
 				NotifyManager.getInstance().addNotify(msg);
-				return true;
 			}
-			return false;
+			else if (type == CMDType.SYSTEM && c == (int)SystemCodes.REFRESH_USER && data is Hashtable)
+			{
+				DataGlobal.player.updateProfile((Hashtable)data);
+			}
+			else if (type == CMDType.SYSTEM && c >= (int)SystemCodes.USE_ITEM_FAILED && c <= (int)SystemCodes.SUB_ITEM_FAILED)
+			{
+				BagInfo.getInstance().onBagSocketEvent(type, code, msg, data as ArrayList ?? new ArrayList());
+			}
+			else if (type == CMDType.SYSTEM && c >= (int)SystemCodes.READ_MAIL && c <= (int)SystemCodes.NEW_MAIL)
+			{
+				MailManager.getInstance().onMailSocketEvent(type, code, msg, data as Hashtable ?? new Hashtable());
+			}
+			else if (type == CMDType.GAME && (c == (int)GameCodes.ACHV || c == (int)GameCodes.GET_TASK_AWARD))
+			{
+				TaskManager.getInstance().onTaskSocketEvnet(type, code, msg, data as ArrayList);
+			}
+			else if (type == CMDType.GAME && (c == (int)GameCodes.BROADCAST_OK || c == (int)GameCodes.BROADCAST_ERROR || c == (int)GameCodes.GIVE_GIFT_OK || c == (int)GameCodes.GIVE_GIFT_ERROR))
+			{
+				BagInfo.getInstance().onBagGameSocketData(type, code, msg, data as Hashtable ?? new Hashtable());
+			}
+			else if (type == CMDType.GAME && c >= (int)GameCodes.HI_GET_DATA_OK && c <= (int)GameCodes.HI_AWARD_ERROR)
+			{
+				HappySelectManager.getInstance().onHappyBuySocketEvent(type, code, msg, data);
+			}
+			else
+			{
+				return false;
+			}
+			return true;
 		}
 
 		public virtual bool isHandleable
