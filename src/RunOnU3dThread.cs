@@ -28,15 +28,17 @@ public class RunOnU3dThread : MonoBehaviour {
 		if(m_EventFunc == null)return;
 		if(m_EventFunc.Count == 0)return;
 
+		List<System.Action> evs;
 		lock(threadLock) {
-			foreach (System.Action ev in m_EventFunc) {
-				try {
-					ev();
-				} catch (System.Exception e) {
-					Debug.Log (e.ToString ());
-				}
+			evs = m_EventFunc;
+			m_EventFunc = new List<System.Action> ();
+		}
+		foreach (System.Action ev in evs) {
+			try {
+				ev();
+			} catch (System.Exception e) {
+				Debug.Log (e.ToString ());
 			}
-			m_EventFunc.Clear ();
 		}
 	}
 	

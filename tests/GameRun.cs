@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Server = GameServer.Server;
@@ -26,8 +28,7 @@ namespace Tests
                 if (setup != null) setup(Server);
                 Server.Start(0, 0, Path.Combine(Dir, "server"));
             }
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Texas.sln"))) root = Path.GetDirectoryName(root);
+            string root = typeof(GameRun).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
             string streaming = Path.Combine(Dir, "StreamingAssets");
             Directory.CreateDirectory(streaming);
             foreach (string f in Directory.GetFiles(Path.Combine(root, "StreamingAssets")))

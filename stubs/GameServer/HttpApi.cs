@@ -51,6 +51,12 @@ class HttpApi
         lock (g)
         {
             if (last == "api.php") return Json(OpApi(f));
+            if (last == "pay")
+            {
+                long.TryParse(f.GetValueOrDefault("coolNum"), out long uid);
+                string point = f.GetValueOrDefault("chargingPoint", "");
+                return Json(new { paid = sv.Billing != null && sv.Billing(uid, point) && g.Charge(uid, point) });
+            }
             var res = Account(last, f);
             return res == null ? NotFound : Json(res);
         }

@@ -54,6 +54,9 @@ public class Server
     /// <summary>Credits a paid order (as the billing backend would report it); false if unknown.</summary>
     public bool Charge(long uid, string chargingPoint) { lock (Game) return Game.Charge(uid, chargingPoint); }
 
+    /// <summary>The billing service's verdict on an order (uid, charging point) sent to /pay; null leaves every order unpaid.</summary>
+    public Func<long, string, bool> Billing;
+
     void Accept(TcpListener l, Action<TcpClient> serve)
     {
         new Thread(() =>

@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 
@@ -41,6 +44,7 @@ namespace UnityPlayer
             try
             {
                 Directory.CreateDirectory(persistentDataPath);
+                UseProxyOf(Path.Combine(streamingAssetsPath, "PublishConfig.json"));
                 EngineHost.Init(Path.GetFullPath(persistentDataPath), Path.GetFullPath(streamingAssetsPath), AppContext.BaseDirectory);
                 Scenes.Register();
                 EngineHost.LoadFirstScene(Scenes.First);
@@ -63,6 +67,14 @@ namespace UnityPlayer
             {
                 ended.Set();
             }
+        }
+
+        // The box's network setting: its HTTP proxy is the one the game's PublishConfig.json names.
+        static void UseProxyOf(string publishConfig)
+        {
+            JsonElement p;
+            if (File.Exists(publishConfig) && JsonDocument.Parse(File.ReadAllText(publishConfig)).RootElement.TryGetProperty("proxy", out p))
+                HttpClient.DefaultProxy = new WebProxy(p.GetProperty("host").GetString(), p.GetProperty("portHttp").GetInt32());
         }
 
         public void Stop()

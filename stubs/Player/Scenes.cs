@@ -63,7 +63,7 @@ namespace UnityPlayer
             { "Happy2HistoryInfo.ui_status", 3 },
             { "SNGSelectScene.roomLists", 3 },
             { "SNGSelectScene.navigator.singleSelect.list", 6 },
-            { "SNGSelectScene.enterNavigator.singleSelect.list", 1 },
+            { "SNGSelectScene.enterNavigator.singleSelect.list", 6 },
             { "HappySelectScene.roomLists", 4 },
             { "HappySelectScene.navigator.singleSelect.list", 6 },
             { "PersonScene.ui_bestCards", 5 },
@@ -88,6 +88,7 @@ namespace UnityPlayer
             { "LoginScene.keypad_navigator", 4 },
             { "LoginScene.login_keypad_navigator", 5 },
             { "Dialog.navigator", 3 },
+            { "MailView.navigator1", 3 },
         };
 
         public static void Register()
@@ -132,16 +133,87 @@ namespace UnityPlayer
         }
 
         // A navigator a scene holds takes keys (isActive) and spans its list, in one column unless Columns says more.
+        // Where code shows a view by its panel and routes keys by the navigator's own activeSelf, the panel is
+        // the navigator's object, holding that view's fields.
         static void Configure(MonoBehaviour mb, string path)
         {
             Navigator nav = mb as Navigator;
-            if (nav == null) return;
-            nav.isActive = true;
-            if (nav.count == 0 && nav.singleSelect != null)
-                nav.count = nav.singleSelect.list.Length;
-            int cols;
-            if (nav.col == 0)
-                nav.col = Columns.TryGetValue(path, out cols) ? cols : 1;
+            if (nav != null)
+            {
+                nav.isActive = true;
+                if (nav.count == 0 && nav.singleSelect != null)
+                    nav.count = nav.singleSelect.list.Length;
+                int cols;
+                if (nav.col == 0)
+                    nav.col = Columns.TryGetValue(path, out cols) ? cols : 1;
+            }
+            TableScene table = mb as TableScene;
+            if (table != null)
+            {
+                table.shortcut.tableScene = table;
+                Under(table.touchButtonFold.transform.parent.gameObject, table.touchButtonCheck, table.touchButtonRaise, table.touchButtonShort1,
+                    table.touchButtonShort2, table.touchButtonShort3, table.touchButtonShort4, table.touchButtonSlider, table.touchButtonSliderAllIn);
+            }
+            MallScene mall = mb as MallScene;
+            if (mall != null)
+            {
+                mall.navigator.navigators = new[] { mall.navigator1, mall.navigator2, mall.navigator3 };
+                foreach (Navigator tab in mall.navigator.navigators)
+                {
+                    tab.parentNavigator = mall.navigator;
+                    tab.displayObject = tab.transform;
+                    tab.isActive = false;
+                }
+            }
+            SNGSelectScene sng = mb as SNGSelectScene;
+            if (sng != null)
+            {
+                sng.navigator.navigators = new[] { sng.enterNavigator, sng.enterNavigator, sng.enterNavigator };
+                sng.enterNavigator.parentNavigator = sng.navigator;
+                sng.enterNavigator.displayObject = sng.dialog;
+                sng.enterNavigator.isActive = false;
+            }
+            Happy2View happy2 = mb as Happy2View;
+            if (happy2 != null)
+                for (int i = 0; i < happy2.m_HappyRoomInfo.Length; i++)
+                    happy2.m_HappyRoomInfo[i].roomIndex = i;
+            VipScene vip = mb as VipScene;
+            if (vip != null)
+            {
+                vip.ui_vipItem1.cur_pos = VipItem.PosType.LEFT;
+                vip.ui_vipItem2.cur_pos = VipItem.PosType.CENTER;
+                vip.ui_vipItem3.cur_pos = VipItem.PosType.RIGHT;
+            }
+            // Panels shown on demand start hidden; a mail's detail is part of the detail buttons' panel.
+            TaskView task = mb as TaskView;
+            if (task != null)
+            {
+                task.ui_dialog.SetActive(false);
+                Under(task.ui_dialog, task.ui_dialog_panel);
+            }
+            LotteryView lottery = mb as LotteryView;
+            if (lottery != null)
+                lottery.ui_rule_view.SetActive(false);
+            MailView mail = mb as MailView;
+            if (mail != null)
+                Under(mail.navigator1.gameObject, mail.mailInfoView);
+            LoginScene login = mb as LoginScene;
+            if (login != null)
+            {
+                login.loginModelPanel = login.navigator.gameObject;
+                login.loginFrame = login.navigator2.gameObject;
+                login.registerPanel = login.navigator3.gameObject;
+                Under(login.loginFrame, login.nameInput, login.passwordInput);
+                Under(login.registerPanel, login.registerInputPhone, login.registerInputCode, login.registerInputPassword1,
+                    login.registerInputPassword2, login.errorText[0], login.smsText, login.newPasswordLabel);
+            }
+        }
+
+        // Moves the objects made for these fields (with their holders) under a panel.
+        static void Under(GameObject panel, params Component[] fields)
+        {
+            foreach (Component c in fields)
+                c.transform.parent.SetParent(panel.transform, false);
         }
     }
 }

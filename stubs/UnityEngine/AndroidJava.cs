@@ -127,13 +127,13 @@ namespace UnityEngine
 
         public string getPackageName() { return className.Substring(0, Math.Max(0, className.LastIndexOf('.'))); }
 
-        // The app's version: "version" of StreamingAssets/project.manifest, else the first release.
+        // The app's version name: the first three parts of the "version" of the project.manifest it ships, else 1.0.0.
         public string getVersion()
         {
             string file = Path.Combine(Application.streamingAssetsPath, "project.manifest");
             JsonElement v;
             if (File.Exists(file) && JsonDocument.Parse(File.ReadAllText(file)).RootElement.TryGetProperty("version", out v))
-                return v.GetString();
+                return string.Join(".", v.GetString().Split('.'), 0, Math.Min(3, v.GetString().Split('.').Length));
             return "1.0.0";
         }
 
@@ -173,11 +173,24 @@ namespace UnityEngine
         // xiaomi
         public void LoginXiaoMi() { ToLoginManager("onGetXiaoMiUid", UserId); }
 
-        // Billing: no payment service is reachable from the box, so every order ends unpaid.
+        // Billing: the order goes to the billing service (the stand-in server's /pay, through the box's proxy), whose
+        // verdict {"paid":bool} is unpaid unless a test says otherwise; unreachable also ends unpaid.
         public void pay(string payType, string chargingPoint, string rmb, string orderId, string coolNum, string itemName)
         {
-            Debug.Log("Java pay " + payType + " " + chargingPoint + " " + rmb + " " + orderId + ": unpaid");
-            JavaSide.UnitySendMessage("__PayCenter__", "onJavaCallback", "failed");
+            new System.Threading.Thread(() =>
+            {
+                bool paid = false;
+                try
+                {
+                    var form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "payType", payType },
+                        { "chargingPoint", chargingPoint }, { "rmb", rmb }, { "orderId", orderId }, { "coolNum", coolNum } });
+                    string body = new System.Net.Http.HttpClient().PostAsync("http://pay.texas-games.example/pay", form).Result.Content.ReadAsStringAsync().Result;
+                    paid = JsonDocument.Parse(body).RootElement.GetProperty("paid").GetBoolean();
+                }
+                catch (Exception e) { Debug.Log("Java pay: " + e.Message); }
+                Debug.Log("Java pay " + payType + " " + chargingPoint + " " + rmb + " " + orderId + ": " + (paid ? "paid" : "unpaid"));
+                JavaSide.UnitySendMessage("__PayCenter__", "onJavaCallback", paid ? "success" : "failed");
+            }) { IsBackground = true }.Start();
         }
     }
 

@@ -273,7 +273,7 @@ namespace UnityEngine
         static bool Fillable(Type t)
         {
             if (!typeof(Object).IsAssignableFrom(t) || t == typeof(Object) || t.IsAbstract) return false;
-            if (typeof(Component).IsAssignableFrom(t) && !CanCreate(t) && t != typeof(Transform) && t != typeof(RectTransform)) return false;
+            if (typeof(Component).IsAssignableFrom(t) && !CanCreate(t)) return false;
             foreach (Type w in wiring)
                 if (t.IsAssignableFrom(w)) return false;
             return true;
@@ -624,7 +624,7 @@ namespace UnityEngine
             foreach (Component c in go.components)
             {
                 UI.Text t = c as UI.Text;
-                if (t != null && t.enabled && !string.IsNullOrEmpty(t.text))
+                if (t != null && t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text))
                     sb.Append(path).Append(": ").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('\n');
             }
             foreach (Transform child in go.transform.children.ToArray())

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): WWW and WWWForm. http(s) URLs are fetched with HttpClient in the
-// background; file:// URLs read the file, and jar:…!/assets/<name> (an APK's assets) reads StreamingAssets/<name>.
+// background, through the box's network proxy (HttpClient.DefaultProxy, set by the player); file:// URLs read the
+// file, and jar:…!/assets/<name> (an APK's assets) reads StreamingAssets/<name>.
 // A coroutine that yields a WWW waits while keepWaiting is true.
 using System;
 using System.Collections.Generic;
@@ -13,7 +14,7 @@ namespace UnityEngine
 {
     public class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false });
+        static readonly HttpClient client = new HttpClient();
 
         volatile bool done;
         byte[] data = new byte[0];

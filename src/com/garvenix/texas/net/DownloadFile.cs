@@ -214,6 +214,9 @@ namespace com.garvenix.texas.net
 		{		
 			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(_fileUrl);
 			httpWebRequest.Method = "HEAD";
+			if (!string.IsNullOrEmpty(m_host)) {
+				httpWebRequest.Proxy = new WebProxy(m_host,m_port);
+			}
 			HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 			return httpWebResponse.ContentLength;
 		}

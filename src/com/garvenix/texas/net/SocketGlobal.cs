@@ -131,7 +131,14 @@ namespace com.garvenix.texas.net
                 new System.Threading.Thread(() =>
                 {
                     Debug.LogError("begin connect!" + Host + Port);
-                    socket.Connect(Host,Port);
+                    try
+                    {
+                        socket.Connect(Host,Port);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.Log(e.ToString());
+                    }
                     if (socket.Connected)
                     {
                         DataGlobal.isDisconnected = false;
@@ -246,7 +253,16 @@ namespace com.garvenix.texas.net
 
         private static void recvCallback(System.IAsyncResult asyncConnect)
         {
-            int receive = socket.EndReceive(asyncConnect);
+            int receive;
+            try
+            {
+                receive = socket.EndReceive(asyncConnect);
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.ToString());
+                return;
+            }
             print("recv len:" + receive);
             if (debug != null)
             {

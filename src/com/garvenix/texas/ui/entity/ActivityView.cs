@@ -915,6 +915,8 @@ namespace com.garvenix.texas.ui.entity
 						newValue.Add("status",sta);
 						m_ext_info.Add(k,newValue);
 					}
+					//数据晚于首个活动的绘制到达，重绘当前活动
+					navigator.switchSub(navigator.getSelectIndex(),true);
 				}
 			}catch(Exception e)
 			{

@@ -222,7 +222,7 @@ namespace com.garvenix.texas.ui.entity{
 						}else{
 							Debug.LogError (bagItem);
 							bagItem.broadcast (ifd.text);
-							navigator3.gameObject.SetActive (false);
+							navigator2.gameObject.SetActive (false);
 						}
 					}                    
 				});

@@ -112,6 +112,17 @@ namespace com.garvenix.texas.ui.scene
 			{
 				DataGlobal.player.updateProfile((Hashtable)data);
 			}
+			else if (type == CMDType.SYSTEM && c >= (int)SystemCodes.CHANGE_AVATAR_OK && c <= (int)SystemCodes.CHANGE_NICK_ERROR)
+			{
+				if (c == (int)SystemCodes.CHANGE_AVATAR_OK || c == (int)SystemCodes.CHANGE_NICK_OK)
+				{
+					DataGlobal.player.updateProfile(data as Hashtable ?? new Hashtable());
+				}
+				else
+				{
+					DialogGlobal.toast(msg);
+				}
+			}
 			else if (type == CMDType.SYSTEM && c >= (int)SystemCodes.USE_ITEM_FAILED && c <= (int)SystemCodes.SUB_ITEM_FAILED)
 			{
 				BagInfo.getInstance().onBagSocketEvent(type, code, msg, data as ArrayList ?? new ArrayList());
