@@ -110,6 +110,7 @@ public class Card : MonoBehaviour
         setScale(scaleX);
         isSelected = false;
         isOpen = false;
+        setEnabled();
         gameObject.SetActive(false);
     }
 

@@ -236,7 +236,7 @@ public class Navigator : MonoBehaviour {
 
 		if(isMarkUnlock==false)
 		{
-			if(keyCode == KeyCode.KeypadEnter && selectIndex !=-1)
+			if((keyCode == KeyCode.KeypadEnter || keyCode == KeyCode.Return) && selectIndex !=-1)
 			{
 
 				Debug.Log("Enter active!");

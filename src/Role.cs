@@ -188,7 +188,7 @@ public class Role : MonoBehaviour {
     public void showCards(ArrayList cardsIndex, ArrayList publicCards) {
 
         for(int i=0; i<publicCards.Count; ++i ) {
-            Card card = publicCards[i] as Card;
+            Card card = ((Component)publicCards[i]).GetComponent<Card>();
             if ( card != null ) {
                 card.setDisabled();
             }
@@ -201,7 +201,7 @@ public class Role : MonoBehaviour {
             int index = System.Convert.ToInt16(cardsIndex[i]);
 
             if ( index < 5) {
-                Card card = publicCards[index] as Card;
+                Card card = ((Component)publicCards[index]).GetComponent<Card>();
                 if ( card != null ) {
                     card.setEnabled();
                 }

@@ -139,7 +139,12 @@ class Table
             case 31: s.afk = false; s.idle = 0; All(5, 55, M("uid", s.uid)); break;
             case 35:
                 var e = m.GetValueOrDefault("e") as Map;
-                All(5, 63, M("uid", s.uid, "emtion", M("type", e == null ? 0 : Game.L(e, "type"), "index", e == null ? 0 : Game.L(e, "index"))));
+                long type = e == null ? 0 : Game.L(e, "type"), index = e == null ? 0 : Game.L(e, "index");
+                // the dealer's tip costs a big blind, some greetings 500 or 1000, paid from the wallet
+                long cost = type == 0 ? bb : type == 1 && index is 2 or 4 ? 1000 : type == 1 && index is 3 or 5 ? 500 : 0;
+                if (cost > c.User.coins) return;
+                if (cost > 0) { c.User.coins -= cost; g.Refresh(c, "coins"); }
+                All(5, 63, M("uid", s.uid, "emtion", M("type", type, "index", index)));
                 break;
             case 37: Online(s); break;
         }

@@ -79,6 +79,8 @@ namespace UnityPlayer
             { "MallScene.navigator2.singleSelect.list", 8 },
             { "MallScene.navigator3.singleSelect.list", 8 },
             { "BagView.navigator.singleSelect.list", 10 },
+            { "TalkView.navigator.singleSelect.list", 4 },
+            { "TalkView.navigator1.singleSelect.list", 7 },
         };
 
         // Columns of navigators whose key map is built from the inspector values; others get one column.
@@ -89,6 +91,11 @@ namespace UnityPlayer
             { "LoginScene.login_keypad_navigator", 5 },
             { "Dialog.navigator", 3 },
             { "MailView.navigator1", 3 },
+            { "LeisureSelectView.navigator", 4 },
+            { "TalkView.navigator", 4 },
+            { "TalkView.navigator1", 7 },
+            { "TalkView.navigator2", 4 },
+            { "TalkView.navigator3", 4 },
         };
 
         public static void Register()
@@ -147,6 +154,17 @@ namespace UnityPlayer
                 if (nav.col == 0)
                     nav.col = Columns.TryGetValue(path, out cols) ? cols : 1;
             }
+            // The talk bar: tip, greetings, emoticons, VIP emoticons; the last three open their own row.
+            TalkView talk = mb as TalkView;
+            if (talk != null)
+            {
+                talk.navigator.navigators = new[] { null, talk.navigator1, talk.navigator2, talk.navigator3 };
+                foreach (Navigator sub in new[] { talk.navigator1, talk.navigator2, talk.navigator3 })
+                {
+                    sub.parentNavigator = talk.navigator;
+                    sub.displayObject = sub.transform;
+                }
+            }
             TableScene table = mb as TableScene;
             if (table != null)
             {
@@ -154,6 +172,10 @@ namespace UnityPlayer
                 Under(table.touchButtonFold.transform.parent.gameObject, table.touchButtonCheck, table.touchButtonRaise, table.touchButtonShort1,
                     table.touchButtonShort2, table.touchButtonShort3, table.touchButtonShort4, table.touchButtonSlider, table.touchButtonSliderAllIn);
             }
+            TipsScene tips = mb as TipsScene;
+            if (tips != null)
+                foreach (GameObject bar in new[] { tips.ui_bar_bg_up, tips.ui_bar_bg_down, tips.ui_bar_bg_left, tips.ui_bar_bg_right, tips.ui_bar_bg_ok })
+                    bar.SetActive(false);
             MallScene mall = mb as MallScene;
             if (mall != null)
             {

@@ -623,6 +623,9 @@ namespace UnityEngine
             path = path.Length == 0 ? go.name : path + "/" + go.name;
             foreach (Component c in go.components)
             {
+                UI.InputField f = c as UI.InputField;
+                if (f != null && f.enabled && f.text.Length > 0)
+                    sb.Append(path).Append(": ").Append(f.text).Append('\n');
                 UI.Text t = c as UI.Text;
                 if (t != null && t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text))
                     sb.Append(path).Append(": ").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('\n');

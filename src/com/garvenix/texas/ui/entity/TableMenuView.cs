@@ -122,7 +122,8 @@ namespace com.garvenix.texas.ui.entity
 			}
 			if (selectIndex == 0)
 			{
-				scene.doChangeRoom(null, 0);
+				//经加载场景换桌，新牌桌场景重新入座
+				LoadingScene.changeGameRoom(DataGlobal.player.roomType, 9);
 			}
 			else
 			{

@@ -1147,13 +1147,14 @@ namespace com.garvenix.texas.ui.scene
 				private void onSMSButton ()
 				{
 						Debug.Log ("smsTimeCode:" + smsTimeCode);
-						if (smsTimeCode > 0 || errorText[0].gameObject.activeSelf) {
+						string phone = loginViewIndex >= 3 ? registerInputPhone.text : nameInput.text;
+						if (smsTimeCode > 0 || (loginViewIndex >= 3 && errorText[0].gameObject.activeSelf)) {
 								return;
 						}
 						smsTimeCode = 60;
 						base.Invoke ("smsTimerScheduler", 0.5f);
 
-						NetEvent.getSMS (nameInput.text, (string res) => {
+						NetEvent.getSMS (phone, (string res) => {
 								Debug.Log ("res:" + res);
 
 								try {
@@ -1582,7 +1583,7 @@ namespace com.garvenix.texas.ui.scene
 						if (login_keypad_navigator != null) {
 								login_keypad_navigator.gameObject.SetActive (true);
 								m_cur_keypad_input = (index == 0) ? nameInput : passwordInput;
-								keypad_navigator.switchSub (0, true);
+								login_keypad_navigator.switchSub (0, true);
 						}
 				}
 

@@ -1203,7 +1203,7 @@ namespace com.garvenix.texas.ui.scene
 			{
 				this.timerRole = role;
 				role.setTimeBar(1f);
-				if (countTime >= 0f)
+				if (countTime <= 0f)
 				{
 					this.countTime = Time.fixedTime;
 				}
@@ -2932,6 +2932,7 @@ namespace com.garvenix.texas.ui.scene
 						DataGlobal.player.status = status;
 						DataGlobal.player.nick = hashtable["nick"].ToString();
 						DataGlobal.player.sit = sit;
+						this.info.myAllBets += coins - this.getMyCoins();
 						this.infoText.setText("等待下局游戏开始...");
 					}
 					AudioManager.getInstance().playSound("sound/game/人加入");
@@ -4587,8 +4588,8 @@ namespace com.garvenix.texas.ui.scene
 										}
 										else
 										{
-											role17.sendCard1("2H", true, 0.1f, 0f);
-											role17.sendCard2("3H", true, 0.1f, 0f);
+											role17.sendCard1(Card.getCard(player3.card1, false), true, 0.1f, 0f);
+											role17.sendCard2(Card.getCard(player3.card2, false), true, 0.1f, 0f);
 										}
 									}
 									this.setBet(player3.sit, (long)Convert.ToInt32(arrayList28[num94]));

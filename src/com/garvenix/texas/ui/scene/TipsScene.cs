@@ -470,6 +470,9 @@ namespace com.garvenix.texas.ui.scene
     */
 		public override void onKeyDown (KeyCode keyCode)
 		{
+			if (keyCode == KeyCode.KeypadEnter) {
+				keyCode = KeyCode.Return;
+			}
 			if (keyCode == KeyCode.Escape) {
 				AudioManager.getInstance ().playSound ("sound/返回1");
 
