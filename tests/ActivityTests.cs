@@ -20,10 +20,11 @@ namespace Tests
             Thread.Sleep(1500);
             run.Send("enter");
             Assert.True(run.WaitFor("hall scene start  is firstLogin", 60), run.Output);
-            Thread.Sleep(1000);
-            run.Send("back");
-            Assert.True(run.WaitForScreen("hall", "赶紧让我们来玩局游戏吧", 20), run.Screen());
-            run.Send("back");
+            for (int i = 0; i < 20 && !run.Screen().Contains("ui_CheckInView"); i++)
+            {
+                if (!run.Output.Contains("新手引导提示") || run.Screen().Contains("赶紧让我们来玩局游戏吧")) run.Send("back");
+                Thread.Sleep(1000);
+            }
             Assert.True(run.WaitForScreen("hall", "ui_CheckInView", 20), run.Screen());
             Thread.Sleep(1000);
             lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
@@ -41,6 +42,26 @@ namespace Tests
             Thread.Sleep(1000);
             return award;
         }
+
+        // To the hall menu, past check-in and activities.
+        static GameServer.User ToHall(GameRun run)
+        {
+            GameServer.User u = ToCheckIn(run);
+            ToActivities(run);
+            run.Send("back");
+            Assert.True(run.WaitFor("hide ActivityView", 10), run.Output);
+            Thread.Sleep(1000);
+            return u;
+        }
+
+        static string Keys(GameRun run, string keys, string text)
+        {
+            foreach (string k in keys.Split(',', StringSplitOptions.RemoveEmptyEntries)) run.Send(k);
+            Assert.True(run.WaitForScreen("hall", text, 20), run.Screen());
+            return run.Screen();
+        }
+
+        static string W(GameRun run) { File.WriteAllText("/tmp/wa-mail.log", run.Output); return ""; }
 
         static void Eventually(Func<bool> ok, string what)
         {
@@ -67,10 +88,8 @@ namespace Tests
                 Assert.True(run.Exited(20));
                 using (GameRun again = new GameRun(dir: run.Dir, server: run.Server))
                 {
-                    Assert.True(again.WaitFor("showLoginView", 60), again.Output);
-                    Thread.Sleep(1500);
-                    again.Send("enter");
-                    Assert.True(again.WaitForScreen("hall", "ui_activity(Clone)", 40), again.Screen());
+                    // signs in again by itself; today's check-in is not offered again
+                    Assert.True(again.WaitFor("show ActivityView", 60), again.Output);
                     Assert.DoesNotContain("show CheckInView", again.Output);
                     Assert.Equal(coins + award, u.coins);
                 }
@@ -141,7 +160,7 @@ namespace Tests
         {
             using (GameRun run = new GameRun())
             {
-                GameServer.User u = MallTests.ToHall(run);
+                GameServer.User u = ToHall(run);
                 long coins = u.coins;
                 lock (run.Server.Game)
                 {
@@ -149,9 +168,9 @@ namespace Tests
                     run.Server.Game.CheckTasks(u, 0, 0);
                 }
                 Assert.True(run.WaitForScreen("hall", "恭喜您完成任务:牌桌新手★", 10), run.Screen());
-                MallTests.Keys(run, "down,down,right,right,right,enter", "ui_Task(Clone)");
+                Keys(run, "down,down,right,right,right,enter", "ui_Task(Clone)");
                 Thread.Sleep(1000);
-                string s = MallTests.Keys(run, "enter", "contentText: 累计完成10局游戏");
+                string s = Keys(run, "enter", "contentText: 累计完成10局游戏");
                 Assert.Contains("titleText: 牌桌新手★\n", s);
                 Assert.Contains("金币x1000", s);
                 Eventually(() => u.coins == coins + 1000, "coins " + u.coins);
@@ -160,25 +179,46 @@ namespace Tests
         }
 
         [Fact]
-        public void MailAttachmentIsClaimedAndMailDeleted()
+        public void MailAttachmentIsClaimedAndMailsDeleted()
         {
             using (GameRun run = new GameRun())
             {
-                GameServer.User u = MallTests.ToHall(run);
+                GameServer.User u = ToHall(run);
                 long coins = u.coins;
-                MallTests.Keys(run, "down,down,right,enter", "欢迎来到德州扑克");
+                Keys(run, "down,down,right,enter", "欢迎来到德州扑克");
                 Thread.Sleep(1000);
-                MallTests.Keys(run, "enter", "mailInfoView/ui_item_nums/ui_item_nums[0]: 5000");
+                Keys(run, "enter", "ui_item_nums[0]: 5000");
                 run.Send("enter");
                 Eventually(() => u.coins == coins + 5000 && u.bag.GetValueOrDefault(2001) == 1, "coins " + u.coins);
                 Assert.Equal("", u.mails[0].grid_1);
 
+                Thread.Sleep(2000);
+                Keys(run, "menu", "确认要删除所有已读邮件吗");
+                Thread.Sleep(1000);
+                run.Send("enter");
+                Eventually(() => u.mails.Count == 0 && !run.Screen().Contains("ui_title: 欢迎来到德州扑克"), "mails " + u.mails.Count + W(run));
+
                 lock (run.Server.Game) run.Server.Game.SendMail(u, new GameServer.Mail { title = "好友赠送", content = "赠送给您金币" });
-                MallTests.Keys(run, "", "ui_title: 好友赠送");
-                run.Send("enter"); // the cursor stays on the first mail, now the second row
-                MallTests.Keys(run, "right,enter", "ui_title: 好友赠送");
-                Eventually(() => u.mails.Count == 1 && !run.Screen().Contains("欢迎来到德州扑克"), "mails " + u.mails.Count);
-                Assert.Equal("好友赠送", u.mails[0].title);
+                Keys(run, "", "ui_title: 好友赠送");
+                Keys(run, "enter", "navigator1/ui_content/ui_content: 赠送给您金币");
+                run.Send("right");
+                run.Send("enter");
+                Eventually(() => u.mails.Count == 0 && !run.Screen().Contains("好友赠送"), "mails " + u.mails.Count);
+            }
+        }
+
+        [Fact]
+        public void AwardPopupShowsTheHallsAwardAndClosesWithEnter()
+        {
+            using (GameRun run = new GameRun())
+            {
+                GameServer.User u = ToHall(run);
+                lock (run.Server.Game) run.Server.Game.Online[u.uid].Send(4, 58, GameServer.Game.M("award", new List<object> { "coins|2000" }));
+                string s = Keys(run, "", "ui_title: 新手引导奖励");
+                Assert.Contains("Text: 金币2000\n", s);
+                Thread.Sleep(1000);
+                run.Send("enter");
+                Eventually(() => !run.Screen().Contains("ui_award(Clone)"), "closed");
             }
         }
 

@@ -11,17 +11,17 @@ namespace Tests
         // activities), leaving the cursor on the hall menu's first entry. Returns the player's server record.
         internal static GameServer.User ToHall(GameRun run)
         {
-            Assert.True(run.WaitFor("showLoginView", 60), run.Output);
-            Thread.Sleep(1500);
-            run.Send("enter");
-            Assert.True(run.WaitFor("hall scene start", 60), run.Output);
+            for (int i = 0; i < 60 && !run.Output.Contains("hall scene start"); i++)
+            {
+                Thread.Sleep(1000);
+                if (run.Screen().StartsWith("--- screen login") && run.Output.Contains("showLoginView")) run.Send("enter");
+            }
             for (int i = 0; i < 40 && !run.Output.Contains("hide ActivityView"); i++)
             {
                 Thread.Sleep(1000);
                 string s = run.Screen();
-                if (s.Contains("ui_CheckInView")) run.Send(s.Contains("ui_award_items") ? "back" : "enter");
-                else if (s.Contains("ui_activity(Clone)") || (s.StartsWith("--- screen hall") && !run.Output.Contains("新手引导提示"))) run.Send("back");
-                else if (s.Contains("ui_dialog(Clone)")) run.Send("enter");
+                if (s.Contains("ui_CheckInView") && !s.Contains("ui_award_items")) run.Send("enter");
+                else if (s.Contains("(Clone)") || (run.Output.Contains("is firstLogin") && !run.Output.Contains("新手引导提示"))) run.Send("back");
             }
             Assert.Contains("hide ActivityView", run.Output);
             Thread.Sleep(500);
@@ -116,6 +116,31 @@ namespace Tests
         }
 
         [Fact]
+        public void VipReliefIsClaimedWhenItsWindowCloses()
+        {
+            using (GameRun run = new GameRun())
+            {
+                GameServer.User u = ToHall(run);
+                lock (run.Server.Game) { u.coins = 500; u.vipExp = 100; u.vipExpire = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400; }
+                // Out to the login scene and back, so the hall starts again with these values.
+                Keys(run, "down,down,enter,wait 1,down,enter", "你确定要注销当前账号吗");
+                run.Send("enter");
+                int from = run.Output.Length;
+                Assert.True(run.WaitFor("showLoginView", 30, from), run.Output);
+                Thread.Sleep(1500);
+                run.Send("enter");
+                Assert.True(run.WaitFor("showReliefWindows", 30, from), run.Output.Substring(from));
+                for (int i = 0; i < 10 && u.coins == 500; i++)
+                {
+                    run.Send("back");
+                    Thread.Sleep(1000);
+                }
+                Keys(run, "", "ui_coins: 5500");
+                Assert.Equal(5500, u.coins);
+            }
+        }
+
+        [Fact]
         public void BonusExchangeIsAnswered()
         {
             using (GameRun run = new GameRun())
@@ -129,6 +154,46 @@ namespace Tests
                 Keys(run, "", "成功兑换1万金币");
                 Assert.Equal(40, u.bonus);
                 Assert.Equal(coins + 10000, u.coins);
+            }
+        }
+    }
+}
+
+namespace Tests
+{
+    [Collection("engine")]
+    public class MallRuleTests
+    {
+        static void Set(string field, object value)
+        {
+            typeof(PConfigs).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(PConfigs.getInstance(), value);
+        }
+
+        [Fact]
+        public void VipLevelIsTheCountOfThresholdsReached()
+        {
+            Set("_vipExpConfig", new[] { 100, 500, 1000 });
+            Assert.Equal(0, Util.getVipLevelFromExp(99));
+            Assert.Equal(1, Util.getVipLevelFromExp(100));
+            Assert.Equal(2, Util.getVipLevelFromExp(999));
+            Assert.Equal(3, Util.getVipLevelFromExp(5000));
+        }
+
+        [Fact]
+        public void QuickPayIsRefusedWithoutItsOffers()
+        {
+            System.Collections.Hashtable bar = new System.Collections.Hashtable { { "enable", true }, { "coins", 60000L }, { "name", "6万金币" },
+                { "cost", "6元" }, { "index", 0 }, { "chargingPoint", "coins6" }, { "doubleChargingPoint", "coins6d" } };
+            Set("_mall98Config", new System.Collections.Hashtable { { 600, bar } });
+            bool? offered = null;
+            // "double" is required; an rmb without an enabled bar entry offers nothing.
+            foreach (string cfg in new[] { "[[{\"rmb\":600}]]", "[[{\"rmb\":1000,\"double\":false}]]" })
+            {
+                Set("_quickPayConfig", LitJson.JsonMapper.ToObject(cfg));
+                offered = null;
+                com.garvenix.texas.ui.entity.QuickPayView.show(com.garvenix.texas.ui.entity.QuickPayView.OnWhere.LEISURE0, ok => offered = ok);
+                Assert.False(offered);
             }
         }
     }

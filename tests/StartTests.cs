@@ -30,6 +30,82 @@ namespace Tests
                 Assert.Contains("ui_nick: " + u.nick + "\n", run.Screen());
             }
         }
+
+        // The server offers a hot update: its files land in the persistent folder before the login screen.
+        [Fact]
+        public void HotUpdateDownloadsTheServersFiles()
+        {
+            using (GameRun run = new GameRun(setup: s => s.Update = true))
+            {
+                Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
+                Assert.Contains("COMPLETE ", run.Output);
+                string file = System.IO.Path.Combine("Resources", "hotupdate.txt");
+                Assert.Equal(System.IO.File.ReadAllText(System.IO.Path.Combine(run.Server.FilesDir, "update", file)),
+                    System.IO.File.ReadAllText(System.IO.Path.Combine(run.Dir, "player", file)));
+            }
+        }
+
+        // Back twice in the first scene quits; in the login scene Back asks, and OK quits.
+        [Fact]
+        public void BackQuitsTheGame()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Assert.True(run.WaitFor("showLogos", 30), run.Output);
+                run.Send("wait 2");
+                run.Send("back");
+                run.Send("back");
+                Assert.True(run.Exited(10), run.Output);
+            }
+            using (GameRun run = new GameRun())
+            {
+                Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
+                run.Send("back");
+                Assert.True(run.WaitForScreen("login", "确认退出？", 10), run.Output);
+                run.Send("enter");
+                Assert.True(run.Exited(10), run.Output);
+            }
+        }
+
+        // The connection drops on the login screen: the next request finds it gone, the game says so, connects again
+        // and the guest login then reaches the hall.
+        [Fact]
+        public void LostConnectionOnTheLoginScreenReconnects()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
+                var open = (System.Collections.Concurrent.ConcurrentDictionary<System.Net.Sockets.TcpClient, bool>)typeof(GameServer.Server)
+                    .GetField("open", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.Server);
+                foreach (System.Net.Sockets.TcpClient c in open.Keys) c.Close();
+                run.Send("enter");
+                Assert.True(run.WaitForScreen("login", "网络异常，请重新登录", 20), run.Output);
+                run.Send("enter");
+                run.Send("enter");
+                Assert.True(run.WaitForScreen("hall", "ui_coins: ", 30), run.Output);
+            }
+        }
+
+        // The server no longer takes the guest's saved password: the game fetches it again for the same account.
+        [Fact]
+        public void GuestWhosePasswordChangedLogsInAgain()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
+                run.Send("enter");
+                Assert.True(run.WaitForScreen("hall", "ui_coins: ", 40), run.Output);
+                run.Send("quit");
+                Assert.True(run.Exited(10));
+                lock (run.Server.Game) run.Server.Game.Store.acc.Values.Single().pw = "000000";
+                using (GameRun again = new GameRun(dir: run.Dir, server: run.Server))
+                {
+                    Assert.True(again.WaitFor("GeneralSDK onLogoutFailure", 40), again.Output);
+                    Assert.True(again.WaitForScreen("hall", "ui_coins: ", 30), again.Output);
+                    lock (run.Server.Game) Assert.Single(run.Server.Game.Store.users);
+                }
+            }
+        }
     }
 }
 

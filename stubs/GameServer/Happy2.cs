@@ -16,7 +16,7 @@ class Period
 
 partial class Game
 {
-    readonly List<Period> periods = new();
+    internal readonly List<Period> periods = new();
     const long AwardMs = 10000;
 
     void Happy2Update()
@@ -26,7 +26,7 @@ partial class Game
         foreach (var p in periods.Where(p => p.status == "OPENING" && now >= p.end).ToList())
         {
             while (p.tickets.Count < (int)p.def["all"]) p.tickets.Add((0, "玩家" + Random.Shared.Next(1000, 9999)));
-            p.status = "RAISED"; p.drawAt = now;
+            p.status = "RAISED"; p.drawAt = p.end + AwardMs;
         }
         foreach (var p in periods.Where(p => p.status == "RAISED" && now >= p.drawAt))
         {
@@ -77,7 +77,7 @@ partial class Game
         u.bean -= n * 10; Refresh(c, "bean");
         int first = p.tickets.Count;
         for (int i = 0; i < n; i++) p.tickets.Add((u.uid, u.nick));
-        if (p.tickets.Count == (int)p.def["all"]) { p.status = "RAISED"; p.drawAt = NowMs + AwardMs; }
+        if (p.tickets.Count == (int)p.def["all"]) { p.status = "RAISED"; p.end = NowMs; p.drawAt = p.end + AwardMs; }
         c.Send(5, 68, M("id", p.id, "ticket_number", Enumerable.Range(first, n).Select(i => (object)(10000001 + i)).ToList(), "total_number", Mine(p, u).Count), "购买成功");
     }
 

@@ -7,11 +7,11 @@ namespace GameServer;
 class Seat
 {
     public int sit, status, idle, stage;
-    public long uid, vipExp, vipExpire, stack, bet, total, ratio = 1;
+    public long uid, vipExp, vipExpire, stack, bet, total, ratio = 1, rebuy;
     public string nick, avatar = "a-0";
     public Conn conn;
     public List<int> cards;
-    public bool folded, allIn, acted, afk, ready;
+    public bool folded, allIn, acted, afk, ready, online;
     public DateTime since = DateTime.Now;
     public bool Robot => conn == null;
 }
@@ -22,7 +22,7 @@ class Table
     public readonly int Id, Type, MaxSeats;
     readonly JsonNode def;
     readonly string kind;
-    readonly Seat[] seats = new Seat[9];
+    internal readonly Seat[] seats = new Seat[9];
     List<Seat> hand = new();
     List<int> deck = new(), board = new();
     bool run;
@@ -71,6 +71,7 @@ class Table
     public void Tick()
     {
         if (due != null && DateTime.Now >= dueAt) { var a = due; due = null; a(); }
+        foreach (var h in Humans.Where(h => h.online && h.stage < g.Cfg["online"].AsArray().Count && Minutes(h) >= (int)g.Cfg["online"][h.stage][0]).ToList()) Online(h);
     }
 
     public void Join(Conn c, int ratio)
@@ -88,7 +89,8 @@ class Table
 
     public void Resend(Conn c) { var s = Of(c); c.Send(4, 2, EnterMsg(s)); c.Send(5, 0, Init(s)); }
 
-    long BuyIn(User u) => Math.Min(u.coins, Math.Max((long)def["min"], (long)def["max"] / 2));
+    // half the wallet, within the room's limits, so something is left for tips and top-ups
+    long BuyIn(User u) => Math.Min(u.coins, Math.Max((long)def["min"], Math.Min((long)def["max"], u.coins / 2)));
 
     Map Init(Seat me)
     {
@@ -154,6 +156,9 @@ class Table
     {
         var u = s.conn.User;
         if (kind != "" || (run && hand.Contains(s) && !s.folded)) return;
+        // asked for while the showdown is still being shown: the chips come before the next hand
+        if (due == NextHand) { s.rebuy = want; return; }
+        s.rebuy = 0;
         if (want <= 0) want = BuyIn(u);
         long add = Math.Min(want - s.stack, u.coins);
         if (add <= 0 || s.stack + add < (long)def["min"]) { Server.Log($"table {Id}: sit refused for {s.uid} ({want})"); return; }
@@ -409,6 +414,7 @@ class Table
         }
         foreach (var s in seats.Where(s => s != null && s.Robot && s.stack < bb * 2 && kind == "")) { AddRobot(s, true); }
         foreach (var s in Humans.Where(h => h.conn.User != null && h.conn.User.lucky >= 100 && Happy).ToList()) Slot(s.conn);
+        foreach (var s in Humans.Where(h => h.rebuy > 0 && !h.conn.Closed).ToList()) Sit(s, s.rebuy);
         if (CanStart) StartHand();
     }
 
@@ -423,20 +429,25 @@ class Table
         if (place == 1) { foreach (var h in Humans.ToList()) { seats[h.sit] = null; h.conn.Table = null; } g.Tables.Remove(this); due = null; }
     }
 
+    static int Minutes(Seat s) => (int)(DateTime.Now - s.since).TotalMinutes;
+
+    /// <summary>Online reward of normal rooms: progress on t=37, then the award pushed when its minutes are up.</summary>
     void Online(Seat s)
     {
         var st = g.Cfg["online"].AsArray();
         if (kind != "") return;
+        s.online = true;
         if (s.stage >= st.Count) { s.conn.Send(5, 65, M("msg", "今日在线奖励已领完{0}", "val", 0, "max", 0, "type", "finish")); return; }
-        int need = (int)st[s.stage][0], val = (int)(DateTime.Now - s.since).TotalMinutes;
-        if (val >= need)
+        int need = (int)st[s.stage][0];
+        if (Minutes(s) >= need)
         {
             long n = (long)st[s.stage][1];
             s.stage++; s.since = DateTime.Now;
             g.Grant(s.conn.User, "coins|" + n);
             s.conn.Send(5, 65, M("award", "coins|" + n));
+            if (s.stage < st.Count) need = (int)st[s.stage][0];
         }
-        else s.conn.Send(5, 65, M("msg", "在线{0}分钟领奖", "val", val, "max", need, "type", s.stage == st.Count - 1 ? "finish" : ""));
+        s.conn.Send(5, 65, M("msg", "在线{0}分钟领奖", "val", Minutes(s), "max", need, "type", s.stage >= st.Count - 1 ? "finish" : ""));
     }
 
     /// <summary>Leaves the table (SYSTEM t=1, a change of room, a lost socket): chips back, LEAVE_OK to all.</summary>

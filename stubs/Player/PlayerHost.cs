@@ -99,7 +99,7 @@ namespace UnityPlayer
             return OnMain(() => "--- screen " + EngineHost.CurrentScene + " ---\n" + EngineHost.ScreenText() + "--- end ---");
         }
 
-        // One command line: a key name, "wait N", "screen" or "quit". Returns what is to be printed, or null.
+        // One command line: a key name, "wait N", "screen", "type TEXT" (into the field being edited) or "quit". Returns what is to be printed, or null.
         public string Handle(string line)
         {
             string[] parts = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -113,6 +113,8 @@ namespace UnityPlayer
                 Wait(seconds);
             else if (cmd == "screen")
                 return Screen();
+            else if (cmd == "type" && parts.Length > 1)
+                return OnMain(() => EngineHost.Type(line.Trim().Substring(4).Trim()) ? null : "type: no input field is being edited");
             else if (Keys.TryGetValue(cmd, out key) || Enum.TryParse(parts[0], true, out key))
                 Press(key);
             else

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: starts the game's first scene and turns lines typed on standard input into
-// key presses (up, down, left, right, enter, back, menu or any KeyCode name), "wait N", "screen" and "quit".
+// key presses (up, down, left, right, enter, back, menu or any KeyCode name), "wait N", "screen", "type TEXT" and "quit".
 using System;
 using System.IO;
 using System.Threading;

@@ -64,12 +64,14 @@ namespace UnityPlayer
             { "SNGSelectScene.roomLists", 3 },
             { "SNGSelectScene.navigator.singleSelect.list", 6 },
             { "SNGSelectScene.enterNavigator.singleSelect.list", 6 },
+            { "Happy2PhoneEditView.keypad_navigator.singleSelect.list", 12 },
             { "HappySelectScene.roomLists", 4 },
             { "HappySelectScene.navigator.singleSelect.list", 6 },
             { "PersonScene.ui_bestCards", 5 },
             { "PersonScene.navigator.singleSelect.list", 17 },
             { "PersonScene.navigator2.singleSelect.list", 4 },
             { "PersonScene.navigator3.singleSelect.list", 6 },
+            { "PersonScene.keypad_navigator.singleSelect.list", 12 },
             { "LeisureSelectView.ui_left_bs", 2 },
             { "LeisureSelectView.navigator.singleSelect.list", 12 },
             { "LeisureItemInfo.ui_room_title_sprites", 5 },
@@ -88,10 +90,12 @@ namespace UnityPlayer
         {
             { "LoginScene.navigator", 2 },
             { "LoginScene.keypad_navigator", 4 },
+            { "PersonScene.keypad_navigator", 4 },
             { "LoginScene.login_keypad_navigator", 5 },
             { "Dialog.navigator", 3 },
             { "MailView.navigator1", 3 },
             { "LeisureSelectView.navigator", 4 },
+            { "Happy2View.sub_Navigator", 4 },
             { "TalkView.navigator", 4 },
             { "TalkView.navigator1", 7 },
             { "TalkView.navigator2", 4 },
@@ -125,8 +129,24 @@ namespace UnityPlayer
             });
             EngineHost.RegisterScene("login", () => Root<LoginScene>().gameObject.AddComponent<MsgPack>());
             EngineHost.RegisterScene("loading", () => Root<LoadingScene>());
-            EngineHost.RegisterScene("hall", () => Root<HallScene>());
-            EngineHost.RegisterScene("table", () => Root<TableScene>());
+            EngineHost.RegisterScene("hall", () =>
+            {
+                // The notice marquee and the menu's tips sit on the hall's canvas.
+                HallScene hall = Root<HallScene>();
+                GameObject notify = new GameObject("ui_notify");
+                notify.transform.SetParent(hall.transform);
+                notify.AddComponent<NotifyView>();
+                GameObject rootTips = new GameObject("ui_rootTips");
+                rootTips.transform.SetParent(hall.transform);
+                rootTips.AddComponent<RootViewTips>();
+            });
+            EngineHost.RegisterScene("table", () =>
+            {
+                // The online-reward bar sits in the table scene; nothing refers to it but its static instance.
+                GameObject online = new GameObject("LeisureOnline");
+                online.transform.SetParent(Root<TableScene>().transform);
+                online.AddComponent<LeisureOnline>();
+            });
             EngineHost.RegisterScene("tips", () => Root<TipsScene>());
         }
 
@@ -153,6 +173,9 @@ namespace UnityPlayer
                 int cols;
                 if (nav.col == 0)
                     nav.col = Columns.TryGetValue(path, out cols) ? cols : 1;
+                // The hall's exit prompt opens on its quick-game button, as HallScene selects it.
+                if (path == "HallScene.navigator1")
+                    nav.defaultCursor = 2;
             }
             // The talk bar: tip, greetings, emoticons, VIP emoticons; the last three open their own row.
             TalkView talk = mb as TalkView;
@@ -165,12 +188,27 @@ namespace UnityPlayer
                     sub.displayObject = sub.transform;
                 }
             }
+            LeisureOnline online = mb as LeisureOnline;
+            if (online != null)
+            {
+                Under(online.ui_normal, online.ui_desc, online.ui_info, online.ui_Slider);
+                Under(online.ui_full, online.ui_award_info);
+            }
             TableScene table = mb as TableScene;
             if (table != null)
             {
                 table.shortcut.tableScene = table;
                 Under(table.touchButtonFold.transform.parent.gameObject, table.touchButtonCheck, table.touchButtonRaise, table.touchButtonShort1,
                     table.touchButtonShort2, table.touchButtonShort3, table.touchButtonShort4, table.touchButtonSlider, table.touchButtonSliderAllIn);
+            }
+            // Each tip's panel holds its lines (bonus/msg0 ...).
+            RootViewTips rootTip = mb as RootViewTips;
+            if (rootTip != null)
+            {
+                rootTip.ui_bonus_content = rootTip.transform.Find("bonus").gameObject;
+                rootTip.ui_bean_content = rootTip.transform.Find("bean").gameObject;
+                rootTip.ui_battleCoins_content = rootTip.transform.Find("battleCoins").gameObject;
+                rootTip.ui_shop_content = rootTip.transform.Find("shop").gameObject;
             }
             TipsScene tips = mb as TipsScene;
             if (tips != null)
@@ -195,10 +233,34 @@ namespace UnityPlayer
                 sng.enterNavigator.displayObject = sng.dialog;
                 sng.enterNavigator.isActive = false;
             }
+            // Happy2View: the prize items and history items are its navigators' buttons, the history detail is the
+            // sub-info panel, the history list panel is its navigator, the rules panel is the rule view, the phone editor
+            // and the buy popup are shared.
             Happy2View happy2 = mb as Happy2View;
             if (happy2 != null)
+            {
                 for (int i = 0; i < happy2.m_HappyRoomInfo.Length; i++)
                     happy2.m_HappyRoomInfo[i].roomIndex = i;
+                for (int i = 0; i < happy2.m_Happy2Items.Length; i++)
+                {
+                    happy2.m_Happy2Items[i].gameObject.SetActive(false);
+                    happy2.m_Happy2Items[i] = happy2.main_Navigator.singleSelect.list[i + 3].GetComponent<Happy2Item>();
+                }
+                for (int i = 0; i < happy2.m_Happy2HistoryItems.Length; i++)
+                {
+                    happy2.m_Happy2HistoryItems[i].gameObject.SetActive(false);
+                    happy2.m_Happy2HistoryItems[i] = happy2.sub_Navigator.singleSelect.list[i].GetComponent<Happy2HistoryItem>();
+                }
+                happy2.m_subInfoView.gameObject.SetActive(false);
+                happy2.m_subInfoView = happy2.m_Happy2HistoryInfo.transform;
+                happy2.m_rule_view.SetActive(false);
+                happy2.m_rule_view = happy2.m_Happy2RuleView.gameObject;
+                happy2.m_Happy2HistoryInfo.m_Happy2PhoneEditView.gameObject.SetActive(false);
+                happy2.m_Happy2HistoryInfo.m_Happy2PhoneEditView = happy2.m_Happy2PhoneEditView;
+                happy2.m_Happy2TipsView.m_Happy2CheckBuyView = happy2.m_Happy2CheckBuyView;
+                happy2.m_subView_content = happy2.sub_Navigator.transform;
+                Under(happy2.sub_Navigator.gameObject, happy2.ui_pages, happy2.ui_touch_left, happy2.ui_touch_right);
+            }
             VipScene vip = mb as VipScene;
             if (vip != null)
             {
@@ -206,7 +268,18 @@ namespace UnityPlayer
                 vip.ui_vipItem2.cur_pos = VipItem.PosType.CENTER;
                 vip.ui_vipItem3.cur_pos = VipItem.PosType.RIGHT;
             }
-            // Panels shown on demand start hidden; a mail's detail is part of the detail buttons' panel.
+            // The profile's currency menu and the bag's use, horn and gift panels start hidden; the nick field is drawn by its image.
+            PersonScene person = mb as PersonScene;
+            if (person != null)
+            {
+                person.navigator2.gameObject.SetActive(false);
+                person.nickInputField.targetGraphic = person.nickInputField.GetComponent<UnityEngine.UI.Image>();
+            }
+            BagView bag = mb as BagView;
+            if (bag != null)
+                foreach (Navigator panel in new[] { bag.navigator1, bag.navigator2, bag.navigator3 })
+                    panel.gameObject.SetActive(false);
+            // Panels shown on demand start hidden; a mail's detail sits on the detail buttons' panel (shown and hidden with it).
             TaskView task = mb as TaskView;
             if (task != null)
             {
@@ -218,7 +291,10 @@ namespace UnityPlayer
                 lottery.ui_rule_view.SetActive(false);
             MailView mail = mb as MailView;
             if (mail != null)
-                Under(mail.navigator1.gameObject, mail.mailInfoView);
+            {
+                UnityEngine.Object.Destroy(mail.mailInfoView.transform.parent.gameObject);
+                mail.mailInfoView = mail.navigator1.gameObject.AddComponent<MailInfoView>();
+            }
             LoginScene login = mb as LoginScene;
             if (login != null)
             {

@@ -69,6 +69,33 @@ namespace UnityEngine
                 Engine.AppendTexts(root, "", sb);
             return sb.ToString();
         }
+
+        // The box's on-screen keyboard: the input field being edited gets the text and its editing ends; false if none is.
+        public static bool Type(string text)
+        {
+            foreach (GameObject root in Engine.roots.ToArray())
+            {
+                UI.InputField f = Focused(root);
+                if (f == null) continue;
+                f.text = text;
+                f.DeactivateInputField();
+                return true;
+            }
+            return false;
+        }
+
+        static UI.InputField Focused(GameObject go)
+        {
+            if (!go.activeInHierarchy) return null;
+            foreach (Component c in go.components)
+                if (c is UI.InputField && ((UI.InputField)c).isFocused) return (UI.InputField)c;
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                UI.InputField f = Focused(child.gameObject);
+                if (f != null) return f;
+            }
+            return null;
+        }
     }
 
     internal static class Engine

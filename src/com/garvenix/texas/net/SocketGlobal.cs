@@ -242,8 +242,15 @@ namespace com.garvenix.texas.net
 
         private static void sendCallback(System.IAsyncResult asyncConnect)
         {
-            int send = socket.EndSend(asyncConnect);
-            Debug.Log("sendCallback: sent" + send);
+            try
+            {
+                int send = socket.EndSend(asyncConnect);
+                Debug.Log("sendCallback: sent" + send);
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.ToString());
+            }
         }
 
         private static void startReceive()

@@ -190,9 +190,9 @@ namespace com.garvenix.texas.sdk
 				}
 				DataGlobal.player.deviceId = deviceId;
 				if(isGust)
-					doLoginGust(DataGlobal.player.account, res, PublishConfig.CHANNEL);
+					doLoginGust(account, res, PublishConfig.CHANNEL);
 				else
-					doLoginSDK(DataGlobal.player.account, res, PublishConfig.CHANNEL);
+					doLoginSDK(account, res, PublishConfig.CHANNEL);
 				
 				PlayerPrefs.SetString(localPasswordKeyPre + deviceId, res);
 				PlayerPrefs.Save();
