@@ -61,8 +61,6 @@ namespace Tests
             return run.Screen();
         }
 
-        static string W(GameRun run) { File.WriteAllText("/tmp/wa-mail.log", run.Output); return ""; }
-
         static void Eventually(Func<bool> ok, string what)
         {
             for (int i = 0; i < 100 && !ok(); i++) Thread.Sleep(100);
@@ -185,18 +183,18 @@ namespace Tests
             {
                 GameServer.User u = ToHall(run);
                 long coins = u.coins;
-                Keys(run, "down,down,right,enter", "欢迎来到德州扑克");
+                Keys(run, "down,down,right,enter", "ui_title: 欢迎来到德州扑克");
                 Thread.Sleep(1000);
                 Keys(run, "enter", "ui_item_nums[0]: 5000");
                 run.Send("enter");
                 Eventually(() => u.coins == coins + 5000 && u.bag.GetValueOrDefault(2001) == 1, "coins " + u.coins);
                 Assert.Equal("", u.mails[0].grid_1);
 
-                Thread.Sleep(2000);
+                Thread.Sleep(2000); // a confirm opened at once after the claim lets its first Enter go by
                 Keys(run, "menu", "确认要删除所有已读邮件吗");
                 Thread.Sleep(1000);
                 run.Send("enter");
-                Eventually(() => u.mails.Count == 0 && !run.Screen().Contains("ui_title: 欢迎来到德州扑克"), "mails " + u.mails.Count + W(run));
+                Eventually(() => u.mails.Count == 0 && !run.Screen().Contains("ui_title: 欢迎来到德州扑克"), "mails " + u.mails.Count);
 
                 lock (run.Server.Game) run.Server.Game.SendMail(u, new GameServer.Mail { title = "好友赠送", content = "赠送给您金币" });
                 Keys(run, "", "ui_title: 好友赠送");

@@ -12,7 +12,7 @@ namespace Tests
     {
         // Signs in as a new guest and declines what the first start puts up (guide prompt, quick game, check-in,
         // activities) until the hall menu takes keys, its cursor on quick start. Returns the player's server record.
-        static GameServer.User ToHall(GameRun run)
+        internal static GameServer.User ToHall(GameRun run)
         {
             Assert.True(run.WaitFor("showLoginView", 60), run.Output);
             Thread.Sleep(1500);
@@ -30,34 +30,9 @@ namespace Tests
             lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
         }
 
-        static void Keys(GameRun run, string keys)
+        internal static void Keys(GameRun run, string keys)
         {
             foreach (string k in keys.Split(',')) run.Send(k);
-        }
-
-        // Each menu entry, reached with the arrows along the hall's own key map, opens its view with OK.
-        [Theory]
-        [InlineData("down", "ui_happy2(Clone)")]
-        [InlineData("right", "ui_leisure(Clone)")]
-        [InlineData("right,down", "ui_SNGSelect(Clone)")]
-        [InlineData("down,right", "暂未开放，敬请期待！")]
-        [InlineData("down,down", "ui_person(Clone)")]
-        [InlineData("down,down,right", "ui_mail(Clone)")]
-        [InlineData("down,down,right,right", "ui_bag(Clone)")]
-        [InlineData("down,down,right,right,right", "ui_Task(Clone)")]
-        [InlineData("down,right,down,left,left,left,left", "ui_rank(Clone)")]
-        [InlineData("down,right,down,left,left,left", "ui_bonus(Clone)")]
-        [InlineData("down,right,down,left,left", "ui_vip(Clone)")]
-        [InlineData("down,right,down,left", "ui_activity(Clone)")]
-        [InlineData("down,right,down,enter,wait 2", "ui_Mall(Clone)/")] // the mall shows its texts from a tab on
-        public void MenuEntryOpensItsView(string keys, string view)
-        {
-            using (GameRun run = new GameRun())
-            {
-                ToHall(run);
-                Keys(run, keys + ",enter");
-                Assert.True(run.WaitForScreen("hall", view, 20), run.Screen());
-            }
         }
 
         [Fact]
@@ -65,7 +40,7 @@ namespace Tests
         {
             using (GameRun run = new GameRun())
             {
-                GameServer.User u = ToHall(run);
+                ToHall(run);
                 run.Send("enter");
                 Assert.True(run.WaitForScreen("table", "", 20), run.Screen());
                 lock (run.Server.Game) Assert.Contains(run.Server.Game.Tables, t => t.Count > 0);
@@ -172,6 +147,34 @@ namespace Tests
                 run.Send("enter");
                 Assert.True(run.WaitForScreen("hall", "ui_coins: 2200\n", 10), run.Screen());
                 Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), u.salvage);
+            }
+        }
+    }
+
+    public class HallMenuTests
+    {
+        // Each menu entry, reached with the arrows along the hall's own key map, opens its view with OK.
+        [Theory]
+        [InlineData("down", "ui_happy2(Clone)")]
+        [InlineData("right", "ui_leisure(Clone)")]
+        [InlineData("right,down", "ui_SNGSelect(Clone)")]
+        [InlineData("down,right", "暂未开放，敬请期待！")]
+        [InlineData("down,down", "ui_person(Clone)")]
+        [InlineData("down,down,right", "ui_mail(Clone)")]
+        [InlineData("down,down,right,right", "ui_bag(Clone)")]
+        [InlineData("down,down,right,right,right", "ui_Task(Clone)")]
+        [InlineData("down,right,down,left,left,left,left", "ui_rank(Clone)")]
+        [InlineData("down,right,down,left,left,left", "ui_bonus(Clone)")]
+        [InlineData("down,right,down,left,left", "ui_vip(Clone)")]
+        [InlineData("down,right,down,left", "ui_activity(Clone)")]
+        [InlineData("down,right,down,enter,wait 2", "ui_Mall(Clone)/")] // the mall shows its texts from a tab on
+        public void MenuEntryOpensItsView(string keys, string view)
+        {
+            using (GameRun run = new GameRun())
+            {
+                HallTests.ToHall(run);
+                HallTests.Keys(run, keys + ",enter");
+                Assert.True(run.WaitForScreen("hall", view, 20), run.Screen());
             }
         }
     }

@@ -16,8 +16,7 @@ namespace Tests
             Thread.Sleep(1500);
             run.Send("enter");
             Assert.True(run.WaitFor("is firstLogin", 60), run.Output);
-            Thread.Sleep(1500);
-            run.Send("back");
+            for (int i = 0; i < 20 && !run.WaitFor("新手引导提示 取消", 1); i++) run.Send("back");
             for (int i = 0; i < 40 && !run.Output.Contains("hide ActivityView"); i++)
             {
                 string s = run.Screen();
@@ -25,6 +24,7 @@ namespace Tests
                 else if (s.Contains("(Clone)")) run.Send("back");
                 Thread.Sleep(1000);
             }
+            if (!run.Output.Contains("hide ActivityView")) System.IO.File.WriteAllText("/tmp/wl/last-hall.log", run.Output);
             Assert.Contains("hide ActivityView", run.Output);
             Thread.Sleep(1000);
             lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
@@ -54,6 +54,7 @@ namespace Tests
                 GameServer.User u = ToHall(run);
                 Keys(run, "right,enter");
                 Expect(run, "hall", "list[4]/ui_cihps/ui_cihps: 盲注：50/100");
+                Thread.Sleep(1000);
                 Keys(run, "down,enter");
                 Expect(run, "table", "roomName: 白手起家");
                 Expect(run, "table", "恭喜获得奖励");
@@ -137,7 +138,7 @@ namespace Tests
         {
             using (GameRun run = new GameRun(setup: s => s.TurnSeconds = 1))
             {
-                lock (run.Server.Game) run.Server.Game.Room(401)["chips"] = 40;
+                lock (run.Server.Game) run.Server.Game.Room(401)["chips"] = 40L;
                 GameServer.User u = ToHall(run);
                 long coins = u.coins;
                 Keys(run, "right,down,enter");
@@ -149,6 +150,7 @@ namespace Tests
                 string mine = "\"uid\":\"" + u.uid + "\"";
                 Func<bool> balanced = () => run.Output.Split('\n').Any(l => l.Contains("\"code\":33") && l.Contains(mine));
                 for (int i = 0; i < 180 && !balanced(); i++) Thread.Sleep(1000);
+                if (!balanced()) System.IO.File.WriteAllText("/tmp/wl/last-sng.log", run.Output);
                 Assert.True(balanced(), run.Output);
                 string screen = run.Screen();
                 lock (run.Server.Game)

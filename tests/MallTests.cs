@@ -112,6 +112,7 @@ namespace Tests
                 }
                 string s = Keys(run, "down,down,right,right,right,right,right,right,enter", "ui_cur_level: V2");
                 Assert.Contains("ui_next_level: V3", s);
+                Keys(run, "wait 1,enter", "ui_cost: 6元");
             }
         }
 

@@ -14,7 +14,8 @@ namespace Tests
                 GameServer.User u = MallTests.ToHall(run);
                 MallTests.Keys(run, "down,down,enter", "ui_person(Clone)/nickInputField/nickInputField: " + u.nick);
                 MallTests.Keys(run, "wait 1,right,enter,wait 1,type 一二三四五六七八九十一二三", "昵称需为1-12个字");
-                string s = MallTests.Keys(run, "enter,wait 1,type 牌友甲", "ui_nick/ui_nick: 牌友甲");
+                // The key after an edit is dropped (it stands for the key that ended the edit).
+                string s = MallTests.Keys(run, "enter,enter,wait 1,type 牌友甲", "ui_nick/ui_nick: 牌友甲");
                 Assert.Contains("nickInputField: 牌友甲", s);
                 Assert.Equal("牌友甲", u.nick);
             }

@@ -184,10 +184,10 @@ partial class Game
     void Gift(Conn c, Map m)
     {
         var u = c.User;
-        long amount = L(m, "amount"), cost = amount * J(Cfg, "item9002BaseCoins");
+        long amount = L(m, "amount"), cost = amount * 10000; // units of 10,000 coins; item9002BaseCoins stays with the giver
         long.TryParse(S(m, "uid"), out long to);
         if (!Store.users.TryGetValue(to, out var target) || to == u.uid) { c.Send(5, 50, M(), "玩家不存在"); return; }
-        if (amount <= 0 || u.coins < cost) { c.Send(5, 50, M(), "金币不足"); return; }
+        if (amount <= 0 || u.coins < J(Cfg, "item9002BaseCoins") + cost) { c.Send(5, 50, M(), "金币不足"); return; }
         u.coins -= cost; Refresh(c, "coins");
         SendMail(target, new Mail { title = "好友赠送", content = u.nick + "赠送给您" + amount * 10000 + "金币", grid_1 = "coins|" + amount * 10000, fNick = u.nick, fid = u.uid, type = 1 });
         c.Send(5, 49, M(), "赠送成功");

@@ -377,7 +377,7 @@ namespace com.garvenix.texas.ui.entity{
 					if(index != navigator.getSelectIndex()){
 						navigator.switchSub(index);
 					}
-					onKeyDown(KeyCode.KeypadEnter);
+					onKeyDown(KeyCode.Return);
 
 				};
 			}
@@ -407,7 +407,7 @@ namespace com.garvenix.texas.ui.entity{
 					if(index != navigator1.getSelectIndex()){
 						navigator1.switchSub(index);
 					}
-					onKeyDown(KeyCode.KeypadEnter);
+					onKeyDown(KeyCode.Return);
 				};
 			}
 		}
@@ -434,7 +434,7 @@ namespace com.garvenix.texas.ui.entity{
 					if(index != navigator2.getSelectIndex()){
 						navigator2.switchSub(index);
 					}
-					onKeyDown(KeyCode.KeypadEnter);
+					onKeyDown(KeyCode.Return);
 				};
 			}
 		}
@@ -461,7 +461,7 @@ namespace com.garvenix.texas.ui.entity{
 					if(index != navigator3.getSelectIndex()){
 						navigator3.switchSub(index);
 					}
-					onKeyDown(KeyCode.KeypadEnter);
+					onKeyDown(KeyCode.Return);
 				};
 			}
 		}
@@ -560,7 +560,7 @@ namespace com.garvenix.texas.ui.entity{
 			} else if (Keyboard.isKeyDownDown) {
 				onKeyDown(KeyCode.DownArrow);
 			} else if (Keyboard.isKeyDownEnter) {
-				onKeyDown(KeyCode.KeypadEnter);
+				onKeyDown(KeyCode.Return);
 			}
 
 		}
