@@ -163,10 +163,6 @@ public class AwardView : MonoBehaviour
 								{
 									num2 = Convert.ToInt64(text3);
 									text3 = Util.formatChips10w(num2);
-									if (num2 < 0L)
-									{
-										text3 = "-" + text3;
-									}
 								}
 								catch (Exception ex)
 								{

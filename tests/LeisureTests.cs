@@ -138,7 +138,7 @@ namespace Tests
         {
             using (GameRun run = new GameRun(setup: s => s.TurnSeconds = 1))
             {
-                lock (run.Server.Game) run.Server.Game.Room(401)["chips"] = 40L;
+                lock (run.Server.Game) run.Server.Game.Room(401)["chips"] = 20L;
                 GameServer.User u = ToHall(run);
                 long coins = u.coins;
                 Keys(run, "right,down,enter");

@@ -27,6 +27,7 @@ namespace UnityPlayer
             { "HallScene.navigator2.singleSelect.list", 2 },
             { "HallScene.tipsDialogNavigator.singleSelect.list", 2 },
             { "Dialog.navigator.singleSelect.list", 3 },
+            { "RankScene.tabSelect.list", 5 },
             { "Shortcut.navigator.singleSelect.list", 3 },
             { "TipsScene.ui_tips_frame", 10 },
             { "TipsScene.ui_common_cards", 5 },
