@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
+using com.garvenix.texas.ui.scene;
 using Xunit;
 
 namespace Tests
@@ -24,7 +26,6 @@ namespace Tests
                 else if (s.Contains("(Clone)")) run.Send("back");
                 Thread.Sleep(1000);
             }
-            if (!run.Output.Contains("hide ActivityView")) System.IO.File.WriteAllText("/tmp/wl/last-hall.log", run.Output);
             Assert.Contains("hide ActivityView", run.Output);
             Thread.Sleep(1000);
             lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
@@ -37,10 +38,7 @@ namespace Tests
 
         static void Expect(GameRun run, string scene, string text, double seconds = 20)
         {
-            bool ok = false;
-            try { ok = run.WaitForScreen(scene, text, seconds); } catch (System.IO.IOException) { }
-            if (!ok) System.IO.File.WriteAllText("/tmp/wl/last-" + run.GetHashCode() + ".log", run.Output);
-            Assert.True(ok, text);
+            Assert.True(run.WaitForScreen(scene, text, seconds), text + "\n" + run.Screen());
         }
 
         // The leisure picker lists the server's rooms; OK on the first nine-seat card seats the player at that room's
@@ -94,38 +92,65 @@ namespace Tests
             }
         }
 
-        // A prize the player won shows first in the history; OK in its detail claims it, the server sends it by mail and
-        // the entry turns claimed.
+        // The keys that type a number on the phone editor's keypad (1 2 3 del / 4 5 6 0 / 7 8 9 OK) and confirm it.
+        static string Dial(string number)
+        {
+            System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
+            int at = 0;
+            foreach (char c in number + "#")
+            {
+                int to = c == '#' ? 11 : c == '0' ? 7 : (c - '1') / 3 * 4 + (c - '1') % 3;
+                for (; at / 4 < to / 4; at += 4) keys.Add("down");
+                for (; at % 4 < to % 4; at++) keys.Add("right");
+                for (; at % 4 > to % 4; at--) keys.Add("left");
+                for (; at / 4 > to / 4; at -= 4) keys.Add("up");
+                keys.Add("enter");
+            }
+            return string.Join(",", keys);
+        }
+
+        // Prizes the player won show first in the history; OK in a detail claims it: a phone card asks for the number
+        // on the keypad, a mailed prize is sent by mail; each entry then turns claimed.
         [Fact]
-        public void Happy2PrizeIsClaimedFromTheHistory()
+        public void Happy2PrizesAreClaimedFromTheHistory()
         {
             using (GameRun run = new GameRun())
             {
                 GameServer.User u = ToHall(run);
-                GameServer.Period p;
+                GameServer.Period[] won;
                 lock (run.Server.Game)
                 {
                     u.guide2 = 1;
                     run.Server.Game.Refresh(u, "guide2");
-                    p = run.Server.Game.periods.First(x => (string)x.def["name"] == "100欢乐豆");
-                    for (int i = 0; i < 5; i++) p.tickets.Add(i == 2 ? (u.uid, u.nick) : (0, "玩家" + i));
-                    p.status = "DONE";
-                    p.winTicket = 2;
-                    p.winner = u.uid;
+                    won = new[] { "50元话费", "100欢乐豆" }.Select(n => run.Server.Game.periods.First(x => (string)x.def["name"] == n)).ToArray();
+                    foreach (GameServer.Period p in won)
+                    {
+                        for (int i = 0; i < (int)p.def["all"]; i++) p.tickets.Add(i == 2 ? (u.uid, u.nick) : (0, "玩家" + i));
+                        p.status = "DONE";
+                        p.winTicket = 2;
+                        p.winner = u.uid;
+                    }
                 }
                 Keys(run, "down,enter");
                 Expect(run, "hall", "ui_happy2(Clone)");
                 Thread.Sleep(1000);
                 Keys(run, "left,down,down,down,down");
-                Expect(run, "hall", "list[0]/ui_item_name/ui_item_name: 100欢乐豆");
+                Expect(run, "hall", "list[0]/ui_item_name/ui_item_name: 50元话费");
                 run.Send("enter");
                 string id = u.uid.ToString();
                 Expect(run, "hall", "获奖者:" + u.nick + "(ID:" + id.Substring(0, id.Length - 4) + "**" + id.Substring(id.Length - 2) + ")");
                 run.Send("enter");
+                Thread.Sleep(500);
+                Keys(run, Dial("13800138000"));
+                Expect(run, "hall", "话费将充值到13800138000");
+                Expect(run, "hall", "list[0]/ui_item_name/ui_item_name: 100欢乐豆");
+                run.Send("enter");
+                Expect(run, "hall", "m_Happy2HistoryInfo/ui_item_name/ui_item_name: 100欢乐豆");
+                run.Send("enter");
                 Expect(run, "hall", "奖品已发送到您的邮箱");
                 lock (run.Server.Game)
                 {
-                    Assert.True(p.claimed);
+                    Assert.All(won, p => Assert.True(p.claimed));
                     Assert.Contains(u.mails, m => m.title == "夺宝奖品" && m.grid_1 == "bean|100");
                 }
             }
@@ -150,7 +175,6 @@ namespace Tests
                 string mine = "\"uid\":\"" + u.uid + "\"";
                 Func<bool> balanced = () => run.Output.Split('\n').Any(l => l.Contains("\"code\":33") && l.Contains(mine));
                 for (int i = 0; i < 180 && !balanced(); i++) Thread.Sleep(1000);
-                if (!balanced()) System.IO.File.WriteAllText("/tmp/wl/last-sng.log", run.Output);
                 Assert.True(balanced(), run.Output);
                 string screen = run.Screen();
                 lock (run.Server.Game)
@@ -160,6 +184,47 @@ namespace Tests
                 Expect(run, "hall", "ui_SNGSelect(Clone)", 30);
                 lock (run.Server.Game) Assert.Equal(coins - 2000 + (u.battleCoins == 10 ? 5000 : u.battleCoins == 3 ? 1000 : 0), u.coins);
             }
+        }
+    }
+
+    [Collection("engine")]
+    public class LeisureRuleTests
+    {
+        static Hashtable Hist(string id, string status, string winner = null, int winStatus = 2)
+        {
+            Hashtable h = new Hashtable { ["id"] = id, ["status"] = status, ["ticket_number"] = new ArrayList { 1 } };
+            if (winner != null) h["winner"] = new Hashtable { ["uuid"] = winner, ["status"] = winStatus };
+            return h;
+        }
+
+        // The history puts my unclaimed wins first (and raises the win badge), then the undrawn, then the drawn.
+        [Fact]
+        public void HistoryListsUnclaimedWinsFirstThenUndrawnThenDrawn()
+        {
+            DataGlobal.player.coolNum = "10001";
+            HappySelectManager m = HappySelectManager.getInstance();
+            m.onGetHappyBuyHistory(new ArrayList { Hist("a", "OPENING"), Hist("b", "DONE", "10002"), Hist("c", "DONE", "10001"),
+                Hist("d", "DONE", "10001", 3), Hist("e", "RAISED") });
+            Assert.Equal("c,a,e,b,d", string.Join(",", m.HappyBuyHistoryList.Cast<Hashtable>().Select(h => h["id"])));
+            Assert.True(m.bHaveNewAward);
+            Assert.Same(m.HappyBuyHistoryList[1], m.getHistoryById("a"));
+            m.onGetHappyBuyHistory(new ArrayList { Hist("d", "DONE", "10001", 3) });
+            Assert.False(m.bHaveNewAward);
+        }
+
+        // A purchase adds its ticket numbers to the period's history entry, or makes one from the prize list.
+        [Fact]
+        public void BoughtTicketsJoinTheHistoryEntry()
+        {
+            HappySelectManager m = HappySelectManager.getInstance();
+            m.onGetHappyBuyHistory(new ArrayList { Hist("a", "OPENING") });
+            m.onHappyBuySocketEvent(CMDType.GAME, "66", "", new ArrayList { new Hashtable { ["id"] = "n", ["itemImg"] = "i", ["itemName"] = "奖品", ["status"] = "OPENING" } });
+            m.onGetHappyBuyOk(new Hashtable { ["id"] = "a", ["ticket_number"] = new ArrayList { 2, 3 } });
+            m.onGetHappyBuyOk(new Hashtable { ["id"] = "n", ["ticket_number"] = new ArrayList { 7 } });
+            Assert.Equal(new object[] { 1, 2, 3 }, ((ArrayList)m.getHistoryById("a")["ticket_number"]).ToArray());
+            Hashtable n = m.getHistoryById("n");
+            Assert.Equal("奖品", n["name"]);
+            Assert.Equal(new object[] { 7 }, ((ArrayList)n["ticket_number"]).ToArray());
         }
     }
 }

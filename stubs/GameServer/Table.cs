@@ -397,7 +397,7 @@ class Table
     void NextHand()
     {
         if (run) return;
-        foreach (var s in seats.Where(s => s != null && s.stack == 0).ToList())
+        foreach (var s in seats.Where(s => s != null && s.stack == 0 && !(Sng && s.status == 9)).ToList())
         {
             if (Sng)
             {

@@ -65,7 +65,7 @@ namespace UnityPlayer
             { "SNGSelectScene.roomLists", 3 },
             { "SNGSelectScene.navigator.singleSelect.list", 6 },
             { "SNGSelectScene.enterNavigator.singleSelect.list", 6 },
-            { "Happy2PhoneEditView.keypad_navigator.singleSelect.list", 12 },
+            { "Happy2View.m_Happy2PhoneEditView.keypad_navigator.singleSelect.list", 12 },
             { "HappySelectScene.roomLists", 4 },
             { "HappySelectScene.navigator.singleSelect.list", 6 },
             { "PersonScene.ui_bestCards", 5 },

@@ -706,7 +706,7 @@ namespace com.garvenix.texas.ui.entity
 			{
 				this.total_page = (list.Count - 1) / PAGESIZE + 1;
 				if (this.total_page > 1) {
-					this.ui_pages.text = "1/"+this.total_page;
+					this.ui_pages.text = this.cur_page+"/"+this.total_page;
 				} else {
 					this.ui_pages.text = string.Empty;
 				}
