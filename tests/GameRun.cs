@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Xunit;
 using Server = GameServer.Server;
 
 namespace Tests
@@ -88,6 +89,30 @@ namespace Tests
                 Thread.Sleep(300);
             }
             return false;
+        }
+
+        // Signs in as a new guest, declines the guide prompt and closes what the first start puts up (check-in,
+        // activities) until the hall menu takes keys. Returns the player's record on the server.
+        internal GameServer.User ToHall()
+        {
+            for (int i = 0; i < 60 && !Output.Contains("showLoginView") && !Output.Contains("hall scene start"); i++) Thread.Sleep(1000);
+            if (!Output.Contains("hall scene start"))
+            {
+                Thread.Sleep(1500);
+                Send("enter");
+            }
+            Assert.True(WaitFor("firstLogin ...", 60), Output);
+            for (int i = 0; i < 20 && Output.Contains("is firstLogin") && !WaitFor("新手引导提示 取消", 1); i++) Send("back");
+            for (int i = 0; i < 40 && !Output.Contains("hide ActivityView"); i++)
+            {
+                string s = Screen();
+                if (s.Contains("ui_CheckInView") && !s.Contains("ui_award_items")) Send("enter");
+                else if (s.Contains("(Clone)")) Send("back");
+                Thread.Sleep(1000);
+            }
+            Assert.Contains("hide ActivityView", Output);
+            Thread.Sleep(1000);
+            lock (Server.Game) return Server.Game.Store.users.Values.Single();
         }
 
         public bool Exited(double seconds) { return player.WaitForExit(TimeSpan.FromSeconds(seconds)); }

@@ -10,25 +10,7 @@ namespace Tests
 {
     public class HallTests
     {
-        // Signs in as a new guest and declines what the first start puts up (guide prompt, quick game, check-in,
-        // activities) until the hall menu takes keys, its cursor on quick start. Returns the player's server record.
-        internal static GameServer.User ToHall(GameRun run)
-        {
-            Assert.True(run.WaitFor("showLoginView", 60), run.Output);
-            Thread.Sleep(1500);
-            run.Send("enter");
-            Assert.True(run.WaitFor("hall scene start", 60), run.Output);
-            for (int i = 0; i < 40 && !run.Output.Contains("hide ActivityView"); i++)
-            {
-                Thread.Sleep(1000);
-                string s = run.Screen();
-                if (s.Contains("ui_CheckInView") && !s.Contains("ui_award_items")) run.Send("enter");
-                else if (s.Contains("(Clone)") || !run.Output.Contains("新手引导提示")) run.Send("back");
-            }
-            Assert.Contains("hide ActivityView", run.Output);
-            Thread.Sleep(1000);
-            lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
-        }
+        internal static GameServer.User ToHall(GameRun run) => run.ToHall();
 
         internal static void Keys(GameRun run, string keys)
         {

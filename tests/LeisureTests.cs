@@ -10,26 +10,7 @@ namespace Tests
 {
     public class LeisureTests
     {
-        // Signs in as a new guest, declines the guide prompt and closes what the first start puts up (check-in,
-        // activities) until the hall menu takes keys.
-        static GameServer.User ToHall(GameRun run)
-        {
-            Assert.True(run.WaitFor("showLoginView", 60), run.Output);
-            Thread.Sleep(1500);
-            run.Send("enter");
-            Assert.True(run.WaitFor("is firstLogin", 60), run.Output);
-            for (int i = 0; i < 20 && !run.WaitFor("新手引导提示 取消", 1); i++) run.Send("back");
-            for (int i = 0; i < 40 && !run.Output.Contains("hide ActivityView"); i++)
-            {
-                string s = run.Screen();
-                if (s.Contains("ui_CheckInView") && !s.Contains("ui_award_items")) run.Send("enter");
-                else if (s.Contains("(Clone)")) run.Send("back");
-                Thread.Sleep(1000);
-            }
-            Assert.Contains("hide ActivityView", run.Output);
-            Thread.Sleep(1000);
-            lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
-        }
+        static GameServer.User ToHall(GameRun run) => run.ToHall();
 
         static void Keys(GameRun run, string keys)
         {

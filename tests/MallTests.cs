@@ -7,26 +7,7 @@ namespace Tests
 {
     public class MallTests
     {
-        // Signs in as a new guest and clears what the hall puts up at the first start (guide prompt, check-in,
-        // activities), leaving the cursor on the hall menu's first entry. Returns the player's server record.
-        internal static GameServer.User ToHall(GameRun run)
-        {
-            for (int i = 0; i < 60 && !run.Output.Contains("hall scene start"); i++)
-            {
-                Thread.Sleep(1000);
-                if (run.Screen().StartsWith("--- screen login") && run.Output.Contains("showLoginView")) run.Send("enter");
-            }
-            for (int i = 0; i < 40 && !run.Output.Contains("hide ActivityView"); i++)
-            {
-                Thread.Sleep(1000);
-                string s = run.Screen();
-                if (s.Contains("ui_CheckInView") && !s.Contains("ui_award_items")) run.Send("enter");
-                else if (s.Contains("(Clone)") || (run.Output.Contains("is firstLogin") && !run.Output.Contains("新手引导提示"))) run.Send("back");
-            }
-            Assert.Contains("hide ActivityView", run.Output);
-            Thread.Sleep(500);
-            lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single();
-        }
+        internal static GameServer.User ToHall(GameRun run) => run.ToHall();
 
         // Presses the keys and waits until the screen shows text.
         internal static string Keys(GameRun run, string keys, string text, double seconds = 20)
