@@ -84,5 +84,6 @@ public static class DataGlobal
 		bLogouted = true;
 		logoutMsg = null;
 		player.initLocal();
+		com.garvenix.texas.sdk.LoginManager.setLastLoginInfo();
 	}
 }

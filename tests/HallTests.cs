@@ -90,21 +90,22 @@ namespace Tests
             }
         }
 
-        // A connection lost in the hall is noticed, the socket reconnects and LOGIN is sent again; the hall then takes keys.
+        // A second start logs in with the saved login; a connection lost in the hall then is noticed, the socket reconnects
+        // and LOGIN is sent again with the saved account; the hall then takes keys.
         [Fact]
         public void LostConnectionInTheHallLogsInAgain()
         {
-            using (GameRun run = new GameRun())
+            using (GameRun first = new GameRun())
             {
-                ToHall(run);
-                int from = run.Output.Length;
-                lock (run.Server.Game)
-                    foreach (GameServer.Conn c in run.Server.Game.Online.Values.ToList()) c.Close();
-                Assert.True(run.WaitForScreen("hall", "网络连接异常", 10), run.Screen());
-                Assert.True(run.WaitFor("\"cmd\":1", 30, from), run.Output.Substring(from));
-                lock (run.Server.Game) Assert.Single(run.Server.Game.Online);
-                run.Send("back");
-                Assert.True(run.WaitForScreen("hall", "别走嘛", 10), run.Screen());
+                ToHall(first);
+                first.Send("quit");
+                Assert.True(first.Exited(10));
+                using (GameRun run = new GameRun(dir: first.Dir, server: first.Server))
+                {
+                    run.ResetInTheHall(ToHall(run));
+                    run.Send("back");
+                    Assert.True(run.WaitForScreen("hall", "别走嘛", 10), run.Screen());
+                }
             }
         }
 

@@ -22,22 +22,32 @@ namespace Tests
             Assert.True(run.WaitForScreen(scene, text, seconds), text + "\n" + run.Screen());
         }
 
-        // The leisure picker lists the server's rooms; OK on the first nine-seat card seats the player at that room's
-        // table, where the online reward of a normal table is paid when its minutes are up.
+        // The leisure picker lists the server's rooms (its right advert tile runs its own event); OK on the first nine-seat card seats the player at that room's
+        // table, where the online reward of a normal table is paid when its minutes are up, the bar showing the next
+        // stage until the last is paid.
         [Fact]
         public void LeisureRoomIsEnteredAndPaysTheOnlineReward()
         {
             using (GameRun run = new GameRun())
             {
-                lock (run.Server.Game) run.Server.Game.Cfg["online"] = JsonNode.Parse("[[0, 500]]");
+                lock (run.Server.Game) run.Server.Game.Cfg["online"] = JsonNode.Parse("[[0, 500], [1, 1000]]");
                 GameServer.User u = ToHall(run);
                 Keys(run, "right,enter");
                 Expect(run, "hall", "list[4]/ui_cihps/ui_cihps: 盲注：50/100");
                 Thread.Sleep(1000);
-                Keys(run, "down,enter");
+                int from = run.Output.Length;
+                Keys(run, "right,enter");
+                Assert.True(run.WaitFor("OnClick:leisureRight toLeisureSelectView", 10, from), run.Output.Substring(from));
+                Keys(run, "left,down,enter");
                 Expect(run, "table", "roomName: 白手起家");
-                Expect(run, "table", "恭喜获得奖励");
-                lock (run.Server.Game) Assert.Equal(201, run.Server.Game.Online[u.uid].Table.Type);
+                Expect(run, "table", "恭喜获得奖励\\n金币500");
+                Expect(run, "table", "ui_info: 0/1", 10);
+                lock (run.Server.Game)
+                {
+                    Assert.Equal(201, run.Server.Game.Online[u.uid].Table.Type);
+                    run.Server.Game.Online[u.uid].Table.seats.Single(s => s?.uid == u.uid).since = DateTime.Now.AddMinutes(-1);
+                }
+                Expect(run, "table", "恭喜获得奖励\\n金币1000");
             }
         }
 
@@ -137,7 +147,7 @@ namespace Tests
             }
         }
 
-        // An SNG room is chosen and entered from its dialog (the entry fee is paid); at the tournament's end the balance
+        // The SNG list's left advert tile runs its own event; an SNG room is chosen and entered from its dialog (the entry fee is paid); at the tournament's end the balance
         // is shown, and OK on it leads back to the hall with the SNG list reopened.
         [Fact]
         public void SngRoomIsEnteredAndItsBalanceLeadsBackToTheHall()
@@ -149,7 +159,10 @@ namespace Tests
                 long coins = u.coins;
                 Keys(run, "right,down,enter");
                 Expect(run, "hall", "roomLists[0]/cost/cost: 2000");
-                run.Send("enter");
+                int from = run.Output.Length;
+                Keys(run, "down,enter");
+                Assert.True(run.WaitFor("OnClick:SNGLeft toSNGSelectView", 10, from), run.Output.Substring(from));
+                Keys(run, "up,enter");
                 Expect(run, "hall", "bonusCoins2/bonusCoins2/Text: 1000");
                 run.Send("enter");
                 Expect(run, "table", "roomName: SNG新手赛");

@@ -45,7 +45,8 @@ namespace Tests
             lock (run.Server.Game) return run.Server.Game.Store.users.Values.Single(u => u.mobile == Phone);
         }
 
-        // Account, phone and the SMS code on the keypad, OK: the server's mobile account plays; the next start logs in by itself.
+        // Account, phone and the SMS code on the keypad, OK: the server's mobile account plays, and logs in again after a lost
+        // connection; the next start logs in by itself.
         [Fact]
         public void PhoneLoginWithSmsCodeAndAgainOnTheNextStart()
         {
@@ -65,6 +66,7 @@ namespace Tests
                 run.Send("enter");
                 Assert.True(run.WaitForScreen("hall", "ui_nick: ", 30), run.Output);
                 Assert.Contains("ui_nick: " + UserOf(run).nick + "\n", run.Screen());
+                run.ResetInTheHall(UserOf(run));
                 run.Send("quit");
                 Assert.True(run.Exited(10));
                 using (GameRun again = new GameRun(dir: run.Dir, server: run.Server))

@@ -75,6 +75,39 @@ namespace Tests
                 Keypad(run, run.Server.SmsCode("13800138000"));
                 string s = MallTests.Keys(run, "down,down,down,enter", "手机号码：13800138000");
                 Assert.Equal("13800138000", u.mobile);
+                // Log out of the bound phone account: the login view stays up, and the guest button logs in again.
+                int from = run.Output.Length;
+                MallTests.Keys(run, "left,up,enter", "你确定要注销当前账号吗");
+                run.Send("enter");
+                Assert.True(run.WaitFor("showLoginView", 30, from), run.Output.Substring(from));
+                Thread.Sleep(3000);
+                Assert.StartsWith("--- screen login ", run.Screen());
+                run.Send("left");
+                run.Send("enter");
+                Assert.True(run.WaitForScreen("hall", "ui_nick: " + u.nick, 30), run.Output.Substring(from));
+            }
+        }
+
+        // The picker's heads sit five a row: OK on the fourth sends a-3, which the profile and the hall show, and the
+        // next start too; a VIP head above the player's level asks to go to the mall. The lower advert tile runs its event.
+        [Fact]
+        public void AvatarChosenIsShownInTheProfileAndTheHall()
+        {
+            using (GameRun run = new GameRun())
+            {
+                GameServer.User u = MallTests.ToHall(run);
+                MallTests.Keys(run, "down,down,enter", "ui_person(Clone)");
+                string s = MallTests.Keys(run, "wait 1,enter,wait 1,right,right,right,enter", "avatarImage/avatarImage: [a-3]");
+                Assert.Contains("HallScene/ui_avatar/ui_avatar: [a-3]", s);
+                Assert.Equal("a-3", u.avatar);
+                MallTests.Keys(run, "down,down,down,down,enter", "此头像需要VIP等级4，是否前往商城充值？");
+                int from = run.Output.Length;
+                foreach (string k in new[] { "back", "wait 1", "back", "down", "down", "down", "enter" }) run.Send(k);
+                Assert.True(run.WaitFor("OnClick:personDown toLotteryView", 10, from), run.Output.Substring(from));
+                run.Send("quit");
+                Assert.True(run.Exited(10));
+                using (GameRun again = new GameRun(dir: run.Dir, server: run.Server))
+                    Assert.True(again.WaitForScreen("hall", "HallScene/ui_avatar/ui_avatar: [a-3]", 60), again.Output);
             }
         }
 

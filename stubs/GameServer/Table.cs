@@ -108,7 +108,7 @@ class Table
         var d = M("typeName", kind == "" ? "normal" : kind, "roomName", (string)def["name"], "button", Math.Max(0, button), "minStart", MaxSeats,
             "enterCoins", kind == "" ? BuyIn(me.conn.User) : (long)def["chips"], "enterCoinsMin", kind == "" ? (long)def["min"] : 0L,
             "cost", kind == "" ? 0L : (long)def["cost"], "timeLast", Happy ? 7200000 - (long)(DateTime.Now - DateTime.Now.Date.AddHours(DateTime.Now.Hour / 2 * 2)).TotalMilliseconds : 0,
-            "run", run ? 1 : 0, "limit", bb, "type", Type, "roomID", Id, "date", date, "count", count, "jackPoint", g.Jackpot.GetValueOrDefault(Type),
+            "run", run ? 1 : 0, "limit", bb, "type", Type, "roomID", Id, "date", date, "count", count, "jackPoint", g.Jackpot.GetValueOrDefault(Type, 100000),
             "users", users, "players", players, "status", status, "pots", Bets(), "card", board.Count, "cards", board);
         if (run && turn >= 0) { d["nextTimeCountSit"] = turn; d["timeAll"] = TurnMs; d["time"] = (long)(DateTime.Now - turnAt).TotalMilliseconds; }
         return d;
@@ -447,7 +447,7 @@ class Table
             s.conn.Send(5, 65, M("award", "coins|" + n));
             if (s.stage < st.Count) need = (int)st[s.stage][0];
         }
-        s.conn.Send(5, 65, M("msg", "在线{0}分钟领奖", "val", Minutes(s), "max", need, "type", s.stage >= st.Count - 1 ? "finish" : ""));
+        s.conn.Send(5, 65, M("msg", "在线{0}分钟领奖", "val", Minutes(s), "max", need, "type", s.stage >= st.Count ? "finish" : ""));
     }
 
     /// <summary>Leaves the table (SYSTEM t=1, a change of room, a lost socket): chips back, LEAVE_OK to all.</summary>

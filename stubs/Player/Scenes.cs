@@ -70,6 +70,7 @@ namespace UnityPlayer
             { "HappySelectScene.navigator.singleSelect.list", 6 },
             { "PersonScene.ui_bestCards", 5 },
             { "PersonScene.navigator.singleSelect.list", 17 },
+            { "PersonScene.navigator1.singleSelect.list", 30 },
             { "PersonScene.navigator2.singleSelect.list", 4 },
             { "PersonScene.navigator3.singleSelect.list", 6 },
             { "PersonScene.keypad_navigator.singleSelect.list", 12 },
@@ -92,6 +93,7 @@ namespace UnityPlayer
             { "LoginScene.navigator", 2 },
             { "LoginScene.keypad_navigator", 4 },
             { "PersonScene.keypad_navigator", 4 },
+            { "PersonScene.navigator1", 5 },
             { "LoginScene.login_keypad_navigator", 5 },
             { "Dialog.navigator", 3 },
             { "MailView.navigator1", 3 },
@@ -233,6 +235,14 @@ namespace UnityPlayer
                 sng.enterNavigator.parentNavigator = sng.navigator;
                 sng.enterNavigator.displayObject = sng.dialog;
                 sng.enterNavigator.isActive = false;
+                Advert(sng.navigator, 3, AdvertItem.AdvertPosition.SNGLeft);
+                Advert(sng.navigator, 4, AdvertItem.AdvertPosition.SNGRight);
+            }
+            LeisureSelectView leisure = mb as LeisureSelectView;
+            if (leisure != null)
+            {
+                Advert(leisure.navigator, 0, AdvertItem.AdvertPosition.leisureLeft);
+                Advert(leisure.navigator, 2, AdvertItem.AdvertPosition.leisureRight);
             }
             // Happy2View: the prize items and history items are its navigators' buttons, the history detail is the
             // sub-info panel, the history list panel is its navigator, the rules panel is the rule view, the phone editor
@@ -270,11 +280,19 @@ namespace UnityPlayer
                 vip.ui_vipItem3.cur_pos = VipItem.PosType.RIGHT;
             }
             // The profile's currency menu and the bag's use, horn and gift panels start hidden; the nick field is drawn by its image.
+            // The avatar picker's buttons show the heads whose names are the avatar ids: the plain heads a-0..a-9 and
+            // b-1..b-10, then from entry 20 the VIP heads v-1..v-10 (v-N needs VIP level N).
             PersonScene person = mb as PersonScene;
             if (person != null)
             {
                 person.navigator2.gameObject.SetActive(false);
                 person.nickInputField.targetGraphic = person.nickInputField.GetComponent<UnityEngine.UI.Image>();
+                ButtonSwap[] heads = person.navigator1.singleSelect.list;
+                for (int i = 0; i < heads.Length; i++)
+                    heads[i].GetComponent<UnityEngine.UI.Image>().sprite = Resources.Load<Sprite>("common/heads/"
+                        + (i < 10 ? "a-" + i : i < 20 ? "b-" + (i - 9) : "v-" + (i - 19)));
+                Advert(person.navigator, 2, AdvertItem.AdvertPosition.personUp);
+                Advert(person.navigator, 3, AdvertItem.AdvertPosition.personDown);
             }
             BagView bag = mb as BagView;
             if (bag != null)
@@ -306,6 +324,12 @@ namespace UnityPlayer
                 Under(login.registerPanel, login.registerInputPhone, login.registerInputCode, login.registerInputPassword1,
                     login.registerInputPassword2, login.errorText[0], login.smsText, login.newPasswordLabel);
             }
+        }
+
+        // An advert tile: the navigator's entry holds the AdvertItem of its place.
+        static void Advert(Navigator nav, int index, AdvertItem.AdvertPosition place)
+        {
+            nav.singleSelect.list[index].gameObject.AddComponent<AdvertItem>().ADV_POS = place;
         }
 
         // Moves the objects made for these fields (with their holders) under a panel.

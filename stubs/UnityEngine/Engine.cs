@@ -656,6 +656,9 @@ namespace UnityEngine
                 UI.Text t = c as UI.Text;
                 if (t != null && t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text))
                     sb.Append(path).Append(": ").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append('\n');
+                UI.Image im = c as UI.Image;
+                if (im != null && im.enabled && im._overrideSprite != null)
+                    sb.Append(path).Append(": [").Append(im._overrideSprite.name).Append("]\n");
             }
             foreach (Transform child in go.transform.children.ToArray())
                 AppendTexts(child.gameObject, path, sb);

@@ -41,7 +41,7 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        Sprite _overrideSprite;
+        internal Sprite _overrideSprite;
         public Sprite overrideSprite { get { return _overrideSprite ?? sprite; } set { _overrideSprite = value; } }
         public float fillAmount = 1f;
 

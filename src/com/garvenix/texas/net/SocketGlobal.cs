@@ -268,6 +268,8 @@ namespace com.garvenix.texas.net
             catch (Exception e)
             {
                 Debug.Log(e.ToString());
+                isStart = false;
+                DataGlobal.isDisconnected = true;
                 return;
             }
             print("recv len:" + receive);

@@ -270,6 +270,8 @@ namespace com.garvenix.texas.sdk{
 
 						if (com.garvenix.texas.net.SocketGlobal.sendData (CMDType.LOGIN, 0, data)) {
 							loginType = LoginProtocols.GUEST;
+							DataGlobal.player.account = ac;
+							DataGlobal.player.accountPass = pw;
 						}
 					} else {
 						curSDKObject.checkInitStatus ();
@@ -282,6 +284,8 @@ namespace com.garvenix.texas.sdk{
 					data.Add ("s", "mobile");
 					if (com.garvenix.texas.net.SocketGlobal.sendData (CMDType.LOGIN, 1, data)) {
 						loginType = LoginProtocols.MOBILE;
+						DataGlobal.player.account = ac;
+						DataGlobal.player.accountPass = pw;
 					}
 				} else {
 					curSDKObject.checkInitStatus ();

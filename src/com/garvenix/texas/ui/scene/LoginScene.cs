@@ -1057,6 +1057,8 @@ namespace com.garvenix.texas.ui.scene
 								LoginManager.loginType = LoginProtocols.MOBILE;
 								DataGlobal.player.setMobileNumber(nameInput.text);
 								LoginManager.setLastLoginInfo(LoginProtocols.MOBILE, raw, passwordInput.text);
+								DataGlobal.player.account = raw;
+								DataGlobal.player.accountPass = passwordInput.text;
 								isLogined = true ;
 						}
 				}
@@ -1085,6 +1087,8 @@ namespace com.garvenix.texas.ui.scene
 								LoginManager.loginType = LoginProtocols.MOBILE;
 								DataGlobal.player.setMobileNumber(nameInput.text);
 								LoginManager.setLastLoginInfo(LoginProtocols.MOBILE, account, password);
+								DataGlobal.player.account = account;
+								DataGlobal.player.accountPass = password;
 								isLogined = true;
 						}
 				}
@@ -1139,6 +1143,8 @@ namespace com.garvenix.texas.ui.scene
 								LoginManager.loginType = LoginProtocols.MOBILE;
 								DataGlobal.player.setMobileNumber(phone);
 								LoginManager.setLastLoginInfo(LoginProtocols.MOBILE, raw, password);
+								DataGlobal.player.account = raw;
+								DataGlobal.player.accountPass = password;
 						}
 				}
 
