@@ -115,15 +115,20 @@ namespace Tests
             lock (Server.Game) return Server.Game.Store.users.Values.Single();
         }
 
+        // The server's open connections (HTTP proxy and game socket).
+        internal System.Collections.Generic.ICollection<System.Net.Sockets.TcpClient> OpenConnections()
+        {
+            return ((System.Collections.Concurrent.ConcurrentDictionary<System.Net.Sockets.TcpClient, bool>)typeof(Server)
+                .GetField("open", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server)).Keys;
+        }
+
         // The server resets the game's connections while it is in the hall: the hall notices, connects again and logs in
         // with the account it keeps, then shows the server's coins.
         internal void ResetInTheHall(GameServer.User u)
         {
             int from = Output.Length;
             lock (Server.Game) u.coins += 1234;
-            var open = (System.Collections.Concurrent.ConcurrentDictionary<System.Net.Sockets.TcpClient, bool>)typeof(Server)
-                .GetField("open", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server);
-            foreach (System.Net.Sockets.TcpClient c in open.Keys) c.Client.Close(0);
+            foreach (System.Net.Sockets.TcpClient c in OpenConnections()) c.Client.Close(0);
             Assert.True(WaitForScreen("hall", "网络连接异常", 5), Screen());
             Assert.True(WaitFor("\"cmd\":1", 30, from), Output.Substring(from));
             lock (Server.Game) Assert.Single(Server.Game.Online);

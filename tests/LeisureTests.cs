@@ -22,9 +22,9 @@ namespace Tests
             Assert.True(run.WaitForScreen(scene, text, seconds), text + "\n" + run.Screen());
         }
 
-        // The leisure picker lists the server's rooms (its right advert tile runs its own event); OK on the first nine-seat card seats the player at that room's
-        // table, where the online reward of a normal table is paid when its minutes are up, the bar showing the next
-        // stage until the last is paid.
+        // The leisure picker lists the server's rooms (its right advert tile runs its own event); OK on the first
+        // nine-seat card seats the player at that room's table, where the online reward of a normal table is paid when
+        // its minutes are up, the bar showing the next stage until the last is paid.
         [Fact]
         public void LeisureRoomIsEnteredAndPaysTheOnlineReward()
         {
@@ -147,8 +147,9 @@ namespace Tests
             }
         }
 
-        // The SNG list's left advert tile runs its own event; an SNG room is chosen and entered from its dialog (the entry fee is paid); at the tournament's end the balance
-        // is shown, and OK on it leads back to the hall with the SNG list reopened.
+        // The SNG list's left advert tile runs its own event; an SNG room is chosen and entered from its dialog (the
+        // entry fee is paid); at the tournament's end the balance is shown, and OK on it leads back to the hall with the
+        // SNG list reopened.
         [Fact]
         public void SngRoomIsEnteredAndItsBalanceLeadsBackToTheHall()
         {

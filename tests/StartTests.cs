@@ -75,9 +75,7 @@ namespace Tests
             using (GameRun run = new GameRun())
             {
                 Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
-                var open = (System.Collections.Concurrent.ConcurrentDictionary<System.Net.Sockets.TcpClient, bool>)typeof(GameServer.Server)
-                    .GetField("open", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.Server);
-                foreach (System.Net.Sockets.TcpClient c in open.Keys) c.Close();
+                foreach (System.Net.Sockets.TcpClient c in run.OpenConnections()) c.Close();
                 run.Send("enter");
                 Assert.True(run.WaitForScreen("login", "网络异常，请重新登录", 20), run.Output);
                 run.Send("enter");

@@ -61,7 +61,8 @@ namespace UnityEngine
         // Down in the next frame, up in the one after.
         public static void PressKey(KeyCode key) { Input.Press(key); }
 
-        // Each active, enabled Text with something in it, as "path: text", in hierarchy order.
+        // Each active, enabled Text with something in it, as "path: text", and each Image the code set a sprite on, as
+        // "path: [sprite]", in hierarchy order.
         public static string ScreenText()
         {
             StringBuilder sb = new StringBuilder();
