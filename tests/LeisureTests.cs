@@ -171,9 +171,9 @@ namespace Tests
                 Func<bool> balanced = () => run.Output.Split('\n').Any(l => l.Contains("\"code\":33") && l.Contains(mine));
                 for (int i = 0; i < 180 && !balanced(); i++) Thread.Sleep(1000);
                 Assert.True(balanced(), run.Output);
-                string screen = run.Screen();
-                lock (run.Server.Game)
-                    if (u.battleCoins > 0) Assert.Contains("恭喜你获得第", screen);
+                bool won;
+                lock (run.Server.Game) won = u.battleCoins > 0;
+                if (won) Assert.True(run.WaitForScreen("table", "恭喜你获得第", 10), run.Screen());
                 Thread.Sleep(1500);
                 run.Send("enter");
                 Expect(run, "hall", "ui_SNGSelect(Clone)", 30);
