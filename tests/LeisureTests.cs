@@ -173,7 +173,7 @@ namespace Tests
                 Assert.True(balanced(), run.Output);
                 bool won;
                 lock (run.Server.Game) won = u.battleCoins > 0;
-                if (won) Assert.True(run.WaitForScreen("table", "恭喜你获得第", 10), run.Screen());
+                if (won) Expect(run, "table", "恭喜你获得第", 10);
                 Thread.Sleep(1500);
                 run.Send("enter");
                 Expect(run, "hall", "ui_SNGSelect(Clone)", 30);
