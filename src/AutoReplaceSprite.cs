@@ -60,5 +60,6 @@ public class AutoReplaceSprite : MonoBehaviour {
 			Debug.Log("_load " + file + " error ..."+w.error);
 			cb(null);
 		}
+		w.Dispose();
 	}
 }
