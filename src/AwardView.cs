@@ -214,6 +214,8 @@ public class AwardView : MonoBehaviour
 		{
 		case AnimationType.UNDEFAULT:
 		case AnimationType.NONE:
+			this.ui_node.localScale = Vector3.one;
+			this.onShowed();
 			return;
 		case AnimationType.SCALE:
 			this.ui_node.DOScale(Vector3.one, 0.35f).OnComplete(delegate
@@ -265,7 +267,7 @@ public class AwardView : MonoBehaviour
 
 	private void showCoins()
 	{
-		if (!this.bToShowEffect)
+		if (!this.bToShowEffect || this.m_sprite_list.Count == 0)
 		{
 			return;
 		}
@@ -306,6 +308,10 @@ public class AwardView : MonoBehaviour
 			this.ui_node.DOScale(Vector3.zero, 0.35f).OnComplete(delegate
 			{
 				hide();
+				if (this.onEventListener != null)
+				{
+					this.onEventListener();
+				}
 			});
 			return;
 		case AnimationType.FROM_DOWN:
