@@ -162,7 +162,7 @@ public class BagInfo
 				}
 			}
 		}
-        else if (nums > 0)
+        else if (nums > 0 && itemConfig.ContainsKey (item_id))
         {
 			Hashtable config = (Hashtable)itemConfig [item_id].Clone ();
 			config ["num"] = nums; 
@@ -189,7 +189,7 @@ public class BagInfo
 				}
 			}
 		}
-        else if (nums > 0)
+        else if (nums > 0 && itemConfig.ContainsKey (item_id))
         {
 			Hashtable config = (Hashtable)itemConfig [item_id].Clone ();
 			config ["num"] = nums; 
