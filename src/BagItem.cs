@@ -147,7 +147,7 @@ public class BagItem : MonoBehaviour
 		{
 			this.itemIcon.overrideSprite = sp;
 			this.itemIcon.SetNativeSize();
-			this.itemNum.text = string.Empty + this.info_num;
+			this.itemNum.text = ((this.info_item_id != 9001 && this.info_item_id != 9002) ? (string.Empty + this.info_num) : string.Empty);
 			this.itemIcon.gameObject.SetActive(this.info_num != 0);
 			this.itemNum.gameObject.SetActive(this.info_num != 0);
 		});
