@@ -44,7 +44,7 @@ public class ButtonSwap : MonoBehaviour {
             foreach (Transform item in activeSprites)
             {
                 item.gameObject.SetActive(true);
-                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z + 1);
+                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z);
             }
         }
         else if (activeSprite)
@@ -65,7 +65,7 @@ public class ButtonSwap : MonoBehaviour {
             foreach (Transform item in normalSprites)
             {
                 item.gameObject.SetActive(true);
-                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z + 1);
+                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z);
             }
             foreach (Transform item in activeSprites)
             {
@@ -105,7 +105,7 @@ public class ButtonSwap : MonoBehaviour {
             foreach (Transform item in selectSprites)
             {
                 item.gameObject.SetActive(true);
-                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z + 1);
+                item.transform.position = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z);
             }
         }
         else if (selectSprite != null)
