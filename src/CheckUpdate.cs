@@ -22,9 +22,11 @@ public class CheckUpdate : MonoBehaviour
 
 #if UNITY_ANDROID
         string packageName = PublishConfig.PACKAGE_NAME;
-        AndroidJavaClass jcls = new AndroidJavaClass(packageName);
-        AndroidJavaObject obj = jcls.GetStatic<AndroidJavaObject>("m_instance");
-        obj.Call("checkUpdate");
+        using (AndroidJavaClass jcls = new AndroidJavaClass(packageName))
+        using (AndroidJavaObject obj = jcls.GetStatic<AndroidJavaObject>("m_instance"))
+        {
+            obj.Call("checkUpdate");
+        }
 #endif
     }
 
