@@ -178,7 +178,7 @@ public class Chips : MonoBehaviour
         for (i = 0; i < d50; i++) tmp[t++] = 50;
         for (i = 0; i < d10; i++) tmp[t++] = 10;
 
-        if (bet > 0) tmp[t++] = 50;
+        if (bet > 0) tmp[t++] = 10;
         tmp[t] = -1;
         tmp = resortChips(tmp);
 
