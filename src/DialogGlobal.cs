@@ -15,6 +15,7 @@ public class DialogGlobal : MonoBehaviour
     static System.Action hideAction = null;
 
     private static bool markHide = false;
+    private static int dialogSerial = 0;
     private  static ToastMsg m_ToastMsg;
 
     private BagView bagView;
@@ -135,6 +136,10 @@ public class DialogGlobal : MonoBehaviour
             return;
         }
         Dialog dia = _instance.dialog;
+        if(dia == null)
+        {
+            return;
+        }
         if(dia != null && dia.gameObject.activeSelf)
         {
             dia.navigator.navigate(KeyCode.Escape);
@@ -158,6 +163,7 @@ public class DialogGlobal : MonoBehaviour
             dia.gameObject.SetActive(true);
             dia.okButton.gameObject.SetActive(true);
             dia.cancelButton.gameObject.SetActive(false);
+            dialogSerial++;
             dia.navigator.col = 1;
             dia.navigator.count = 1;
             if(okAction != null)
@@ -209,8 +215,11 @@ public class DialogGlobal : MonoBehaviour
             return;
         }
         Dialog dia = _instance.dialog;
-        dia.navigator.setNavigatorActive(0, null);
-        dia.navigator.setNavigatorActive(1, null);
+        if (dia != null)
+        {
+            dia.navigator.setNavigatorActive(0, null);
+            dia.navigator.setNavigatorActive(1, null);
+        }
 
         hideAction = null;
     }
@@ -222,6 +231,10 @@ public class DialogGlobal : MonoBehaviour
             return;
         }
         Dialog dia = _instance.dialog;
+        if (dia == null)
+        {
+            return;
+        }
         if (dia != null && dia.gameObject.activeSelf)
         {
             dia.navigator.navigate(KeyCode.Escape);
@@ -245,6 +258,7 @@ public class DialogGlobal : MonoBehaviour
             dia.gameObject.SetActive(true);
             dia.okButton.gameObject.SetActive(true);
             dia.cancelButton.gameObject.SetActive(true);
+            dialogSerial++;
             dia.navigator.col = 2;
             dia.navigator.count = 2;
             if(okAction != null)
@@ -295,6 +309,10 @@ public class DialogGlobal : MonoBehaviour
             return;
         }
         Dialog dia = _instance.dialog;
+        if (dia == null)
+        {
+            return;
+        }
         if (dia != null && dia.gameObject.activeSelf)
         {
             dia.navigator.navigate(KeyCode.Escape);
@@ -322,9 +340,13 @@ public class DialogGlobal : MonoBehaviour
                     okAction();
                 };
             }
+            int serial = ++dialogSerial;
             _instance.StartCoroutine(Util.DelayToDo(delegate ()
             {
-                closeActionOK();
+                if (serial == dialogSerial)
+                {
+                    closeActionOK();
+                }
             }, closeTime));
         }
     }
