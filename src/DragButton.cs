@@ -66,6 +66,7 @@ public class DragButton : MonoBehaviour ,IPointerDownHandler, IPointerUpHandler,
 		Vector3 localPos = rectTransform.localPosition;
 		localPos.x = x;
 		rectTransform.localPosition = localPos;
+		oldPosition = transform.position;
 	}
 
 	public float getPercent()
