@@ -113,7 +113,7 @@ public class KeyMap
 					col = colm;
 				}
 			}
-			while (isBan (row * cols + col)) {
+			while (col != colIndex && isBan (row * cols + col)) {
 				col -= 1;
 				if (col <= -1) {
 					if (edge) {
@@ -138,7 +138,7 @@ public class KeyMap
 		} else if (direct == Direct.RIGHT) {
 			int colIndex = col;
 			col += 1;
-			while (isBan (row * cols + col)) {
+			while (col != colIndex && isBan (row * cols + col)) {
 				col += 1;
 				if (col > colm) {
 					if (!edge) {
