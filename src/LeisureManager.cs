@@ -28,9 +28,9 @@ public class LeisureRoom
     {
         this.type = Convert.ToInt32(data["type"]);
         count = Convert.ToInt32(data["count"]);
-        bet = Convert.ToInt32(data["bet"]);
-        min = Convert.ToInt32(data["min"]);
-        limit = Convert.ToInt32(data["limit"]);
+        bet = Convert.ToInt64(data["bet"]);
+        min = Convert.ToInt64(data["min"]);
+        limit = Convert.ToInt64(data["limit"]);
         this.name = Convert.ToString(data["roomName"]);
     }
     public override string ToString()
