@@ -47,12 +47,24 @@ public class Main : MonoBehaviour
 		Debug.Log (uncode ("/u4e2d/u6587"));
 	}
 
+	void OnDestroy(){
+		if(socket != null){
+			socket.Close();
+		}
+	}
+
 	void sendCallback(IAsyncResult asyncConnect){
 		int sent = socket.EndSend(asyncConnect);
 		Debug.Log("sendCallback: sent" + sent);
 	}
 
 	void connectCallback(IAsyncResult asyncConnect){
+		try{
+			socket.EndConnect(asyncConnect);
+		}catch(Exception e){
+			Debug.Log("connect failed: " + e.Message);
+			return;
+		}
 		Debug.Log("connected!");
 		if(!socket.Connected){
 			Debug.Log("businessComm clientSocket.Connected false");
@@ -99,7 +111,15 @@ public class Main : MonoBehaviour
 		socket.BeginReceive(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, recvCallback, null);
 	}
 	void recvCallback(IAsyncResult asyncConnect){
-		int recvLen = socket.EndReceive(asyncConnect);
+		int recvLen;
+		try{
+			recvLen = socket.EndReceive(asyncConnect);
+		}catch(Exception){
+			return;
+		}
+		if(recvLen <= 0){
+			return;
+		}
 		recvStream.Position = recvPosition;
 		recvStream.Write(recvBuffer, 0, recvLen);
 		recvPosition += recvLen;
@@ -153,7 +173,7 @@ public class Main : MonoBehaviour
 
 	public string uncode(string str){
 		string outStr = string.Empty;
-		Regex reg = new Regex(@"(?i)//u([0-9a-f]{4})");
+		Regex reg = new Regex(@"(?i)\\u([0-9a-f]{4})");
 		outStr = reg.Replace(str, delegate(Match m1){return ((char)Convert.ToInt32(m1.Groups[1].Value,16)).ToString();});
 		return outStr;
 	}
