@@ -37,7 +37,7 @@ public class MaskFilter : MonoBehaviour {
 				colors[i] = foreground;
 			}
 		}
-		Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB4444, false);
+		Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
 		texture.SetPixels32 (colors);
 		texture.Apply ();
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { ARGB4444 = 2, RGBA32 = 4 }
+    public enum TextureFormat { ARGB4444 = 2, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
