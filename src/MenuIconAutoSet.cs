@@ -39,5 +39,6 @@ public class MenuIconAutoSet : MonoBehaviour {
 		}else {
 			cb(null);
 		}
+		w.Dispose();
 	}
 }
