@@ -296,7 +296,7 @@ public class Navigator : MonoBehaviour {
 		}
 		if(parentNavigator.isActiveHide)
 		{
-			parentNavigator.gameObject.SetActive(true);
+			parentNavigator.displayObject.gameObject.SetActive(true);
 		}
 		deselect(false);
 
