@@ -176,7 +176,7 @@ public class Role : MonoBehaviour {
         card1.sendCard(cardString, showCard, time, cutTime);
     }
     public void sendCard2(string cardString=null, bool showCard=true, float time = 0.1f, float cutTime = 0.0f) {
-        card1.setEnabled();
+        card2.setEnabled();
         card2.sendCard(cardString, showCard, time, cutTime);
     }
     public void showCard1(string cardString) {
