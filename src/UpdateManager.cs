@@ -232,14 +232,14 @@ public class UpdateManager
                     remoteVersion = version;
                     String[] lvss = localVersion.Split(".".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     String[] srvs = version.Split(".".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    int cutm = Math.Min(lvss.Length, srvs.Length);
+                    int cutm = Math.Max(lvss.Length, srvs.Length);
                     bool findNew = false;
                     try
                     {
                         for (int i = 0; i < cutm; i++)
                         {
-                            int lvs = Convert.ToInt32(lvss[i]);
-                            int srv = Convert.ToInt32(srvs[i]);
+                            int lvs = i < lvss.Length ? Convert.ToInt32(lvss[i]) : 0;
+                            int srv = i < srvs.Length ? Convert.ToInt32(srvs[i]) : 0;
                             if (lvs != srv)
                             {
                                 findNew = srv > lvs;
@@ -514,13 +514,13 @@ public class UpdateManager
         if (index >= totalFileNums)
         {
             Debug.Log("down file completed");
+            files.Add(projectManifestFile);
+            removeOldFile(files);
             if (EventListener != null)
             {
                 EventListener(UpdateManager.UpdateEvent.DOWNING, 100f);
                 EventListener(UpdateManager.UpdateEvent.COMPLETE, m_remoteVersion);
             }
-            files.Add(projectManifestFile);
-            removeOldFile(files);
             return;
         }
         string file = files[index];
@@ -623,17 +623,17 @@ public class UpdateManager
         if (files.Count == 0)
         {
             Debug.Log("startDownFilesOnHttp down file completed");
+            files.Add(projectManifestFile);
+            removeOldFile(files);
             if (EventListener != null)
             {
                 EventListener(UpdateManager.UpdateEvent.COMPLETE, m_remoteVersion);
             }
-            files.Add(projectManifestFile);
-            removeOldFile(files);
             return;
         }
 
         string fileUrl = serverRootPath.Replace("\\", "/");
-        if (fileUrl.StartsWith("www"))
+        if (!fileUrl.StartsWith("http://"))
         {
 
             fileUrl = "http://" + fileUrl;
@@ -712,13 +712,13 @@ public class UpdateManager
             if (completed_nums == m_dFiles.Count)
             {
                 Debug.Log("startDownBuyDownloadFiles down file completed");
+                m_files.Add(projectManifestFile);
+                removeOldFile(m_files);
                 if (EventListener != null)
                 {
                     EventListener(UpdateManager.UpdateEvent.DOWNING, 100f);
                     EventListener(UpdateManager.UpdateEvent.COMPLETE, m_remoteVersion);
                 }
-                m_files.Add(projectManifestFile);
-                removeOldFile(m_files);
                 return;
             }
             else
