@@ -101,12 +101,12 @@ public class Util : MonoBehaviour {
 
 		if( chips >= 100000000 ) {
 			unit = "亿";
-			ewei = (Mathf.Floor((float)(chips*unitNum/100000000))/unitNum).ToString("f"+decimalLength);
+			ewei = (Math.Floor(chips*unitNum/100000000)/unitNum).ToString("f"+decimalLength);
 			ewei = Convert.ToDouble(ewei).ToString();
 			result = ewei + "亿";
 		} else if(chips >= formatStart){
 			unit = "万";
-			ewei = (Mathf.Floor((float)(chips*unitNum/10000))/unitNum).ToString("f"+decimalLength);
+			ewei = (Math.Floor(chips*unitNum/10000)/unitNum).ToString("f"+decimalLength);
 			ewei = Convert.ToDouble(ewei).ToString();
 			result = ewei + "万";
 		}else{
@@ -397,7 +397,7 @@ public class Util : MonoBehaviour {
 		string path = string.Format("common/vipIcon/small/VIP{0}", level);
 		Sprite s = Resources.Load(path, typeof(Sprite)) as Sprite;
 		if( s == null && level > 1 )
-			return getVipIconSprite( level - 1 );
+			return getVipSmallIconSprite( level - 1 );
 		
 		return s;
 	}
@@ -613,6 +613,8 @@ public class Util : MonoBehaviour {
 					}
 				}
 				
+				if( bStoped )
+					return;
 				if( repeat ){
 					start(this.arg);
 				}else{
