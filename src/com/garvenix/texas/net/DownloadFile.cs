@@ -60,6 +60,11 @@ namespace com.garvenix.texas.net
 		protected long fileSize = -1;
 
 		/// <summary> 
+		/// 服务端文件大小对应的url
+		/// </summary>
+		private string m_sizeUrl;
+
+		/// <summary> 
 		/// 构造函数，赋值下载服务端文件URL和客户端下载目录
 		/// </summary>
 		public DownloadFile(string url, string dir)
@@ -101,6 +106,7 @@ namespace com.garvenix.texas.net
 		{
 			UnityEngine.Debug.Log("Download:"+_url);
 			this.isStop = false;
+			this.progress = 0;
 			this.thread = new Thread(delegate()
 			{
 				if (!Directory.Exists(_fileDirectory))
@@ -112,9 +118,23 @@ namespace com.garvenix.texas.net
 				string filePath = baseDir + fileName;				
 				FileStream fileStream = new FileStream(filePath,FileMode.OpenOrCreate, FileAccess.Write);
 				long tempfileSize = fileStream.Length;
-				float totalSize = fileSize == -1 ? GetLength(_url) : fileSize;
+				float totalSize;
+				try
+				{
+					totalSize = (fileSize == -1 || m_sizeUrl != _url) ? GetLength(_url) : fileSize;
+				}
+				catch (Exception e)
+				{
+					fileStream.Close();
+					fileStream.Dispose();
+					if (callback != null)
+					{
+						callback(EventSytle.DOWNLOAD_ERROR, e.ToString());
+					}
+					return;
+				}
 				//本地文件不存在
-				if (tempfileSize < totalSize)
+				if (totalSize < 0 || tempfileSize < totalSize)
 				{
 					if (callback != null)
 					{
@@ -126,12 +146,18 @@ namespace com.garvenix.texas.net
 						httpWebRequest.Proxy = new WebProxy(m_host,m_port);
 					}
 					//fileStream.Length,获得当前已下载的文件大小
-					httpWebRequest.AddRange((int)tempfileSize);
+					httpWebRequest.AddRange(tempfileSize);
 					//编辑虚拟请求响应超时时间
 					httpWebRequest.Timeout = 1000000;	
 					try
 					{
 						HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+						//服务端未按范围返回时从头写入
+						if (tempfileSize > 0 && httpWebResponse.StatusCode != HttpStatusCode.PartialContent)
+						{
+							tempfileSize = 0;
+							fileStream.SetLength(0);
+						}
 						//已经下载的不计入，只从本地文件大小之后写入
 						fileStream.Seek(tempfileSize, SeekOrigin.Begin);
 						Stream splitStream = httpWebResponse.GetResponseStream();
@@ -161,7 +187,7 @@ namespace com.garvenix.texas.net
 						splitStream.Dispose();
 						fileStream.Close();
 						fileStream.Dispose();
-						if (callback != null)
+						if (callback != null && !isStop)
 						{
 							callback(EventSytle.DOWNLOAD_COMPLETE, _url);		
 						}						
@@ -217,8 +243,10 @@ namespace com.garvenix.texas.net
 			if (!string.IsNullOrEmpty(m_host)) {
 				httpWebRequest.Proxy = new WebProxy(m_host,m_port);
 			}
-			HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-			return httpWebResponse.ContentLength;
+			using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+			{
+				return httpWebResponse.ContentLength;
+			}
 		}
 		
 		/// <summary>
@@ -231,6 +259,7 @@ namespace com.garvenix.texas.net
 			this.thread = new Thread(delegate()
 			{				
 				fileSize = GetLength(_url);
+				m_sizeUrl = _url;
 				
 				if (callback != null)
 				{
