@@ -104,10 +104,12 @@ namespace com.garvenix.texas.sdk
 			if(info == null || info == string.Empty)
 			{
 				bGetUserInfoError = true;
+				onChecked();
+				bOnClicked = false;
 				return;
 			}
 			
-			string[] arrInfo = info.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] arrInfo = info.Split(new char[] { '|' }, System.StringSplitOptions.None);
 			string name = arrInfo[0];
 			string id = arrInfo[1];
 			user_id = "ALiYun|" + id;
