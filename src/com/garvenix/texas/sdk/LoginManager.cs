@@ -93,7 +93,7 @@ namespace com.garvenix.texas.sdk{
 				else{
 					aesStr = Util.AESDecrypt(aesStr, "YOUR_AES_KEY_16B", "YOUR_AES_IV_16B_");
 					if(aesStr != null){
-						string[] strs = aesStr.Split("|+|".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
+						string[] strs = aesStr.Split(new string[]{"|+|"},StringSplitOptions.RemoveEmptyEntries);
 						if(strs.Length != 3){
 							lastLoginInfo = null;
 						}
