@@ -74,10 +74,10 @@ namespace com.garvenix.texas.sdk{
 			}
 
 			hideLoginView(true);
-			AndroidJavaClass jc = new AndroidJavaClass(PublishConfig.PACKAGE_NAME);
-			AndroidJavaObject instance = jc.GetStatic<AndroidJavaObject>("m_instance");
-			
-			instance.Call("LoginXiaoMi");
+			using (AndroidJavaClass jc = new AndroidJavaClass(PublishConfig.PACKAGE_NAME))
+			using (AndroidJavaObject instance = jc.GetStatic<AndroidJavaObject>("m_instance")){
+				instance.Call("LoginXiaoMi");
+			}
 		}
 		//java里登陆成功时
 		private void onGetXiaoMiUid(string uid){
