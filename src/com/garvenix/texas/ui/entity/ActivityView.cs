@@ -350,8 +350,6 @@ namespace com.garvenix.texas.ui.entity
 				return;
 			}
 
-			int nChild = ui_list_pannel.childCount;
-
 			List<ButtonSwap> _list = new List<ButtonSwap>();
 			_list.Add(navigator.singleSelect.list[0]);
 
@@ -377,7 +375,8 @@ namespace com.garvenix.texas.ui.entity
 				}
 
 				Transform child;
-				if(i>=nChild)
+				int row = _list.Count-1;
+				if(row>=ui_list_pannel.childCount)
 				{
 					var f = ui_list_pannel.GetChild(0);
 					GameObject newChild = GameObject.Instantiate(f.gameObject);
@@ -385,7 +384,7 @@ namespace com.garvenix.texas.ui.entity
 					child.localScale = Vector3.one;
 					child.SetParent(f.parent);
 				}else
-					child = ui_list_pannel.GetChild(i);
+					child = ui_list_pannel.GetChild(row);
 
 				var img = child.FindChild("Button").gameObject.GetComponent<Image>();
 
@@ -501,6 +500,7 @@ namespace com.garvenix.texas.ui.entity
 				}catch(Exception e)
 				{
 					Debug.Log(e.ToString());
+					continue;
 				}
 				
 				EventNames.Add(newValue);
@@ -511,7 +511,7 @@ namespace com.garvenix.texas.ui.entity
 			navigator.singleSelect.list = list;
 			navigator.setKeyMap(new KeyMap(list.Length,1, list.Length));
 
-			for(int i=list.Length-1;i<nChild;i++)
+			for(int i=list.Length-1;i<ui_list_pannel.childCount;i++)
 			{
 				var f = ui_list_pannel.GetChild(i);
 				f.gameObject.SetActive(false);
@@ -577,7 +577,7 @@ namespace com.garvenix.texas.ui.entity
 							long endTime = Convert.ToInt64(_value["end_time"]);
 
 							var t = Util.getUtcToDate(endTime);
-							ui_end_time.text = "活动结束时间:"+t.ToLocalTime().ToString("MM-dd-mm");
+							ui_end_time.text = "活动结束时间:"+t.ToLocalTime().ToString("yyyy-MM-dd HH:mm");
 						}else
 							ui_end_time.text = string.Empty;
 
