@@ -174,6 +174,11 @@ namespace com.garvenix.texas.ui.entity
                     LotteryManager.getInstance().show();
 
                     break;
+                case AdvertPosition.happyLeft:
+                case AdvertPosition.happyRight:
+                    HappySelectManager.getInstance().hide();
+                    LotteryManager.getInstance().show();
+                break;
                 case AdvertPosition.SNGLeft:
                 case AdvertPosition.SNGRight:
                     SNGSelectManager.getInstance().hide();
@@ -218,6 +223,11 @@ namespace com.garvenix.texas.ui.entity
                     LeisureManager.getInstance().hide();
                     ActivityView.show();
                     break;
+                case AdvertPosition.happyLeft:
+                case AdvertPosition.happyRight:
+                    HappySelectManager.getInstance().hide();
+                    ActivityView.show();
+                break;
                 case AdvertPosition.SNGLeft:
                 case AdvertPosition.SNGRight:
                 SNGSelectManager.getInstance().hide();
