@@ -333,10 +333,9 @@ namespace com.garvenix.texas.ui.entity
             ui_award_windows.SetActive(true);
             ui_award_windows.transform.localScale = Vector3.zero;
             int i = 0;
-            string key;
             foreach (string k in m_award.Keys)
             {
-                key = k;
+                string key = k;
                 Transform tf = ui_award_items[i++];
                 Transform im = tf.FindChild("Image");
                 Transform txt = tf.FindChild("Text");
@@ -394,15 +393,15 @@ namespace com.garvenix.texas.ui.entity
                 });
             });
             Image totalDayImage = null;
-            if (totalDays == 3)
+            if (totalDays + 1 == 3)
             {
                 totalDayImage = ui_icon_3days;
             }
-            else if (totalDays == 5)
+            else if (totalDays + 1 == 5)
             {
                 totalDayImage = ui_icon_5days;
             }
-            else if (totalDays == 7)
+            else if (totalDays + 1 == 7)
             {
                 totalDayImage = ui_icon_7days;
             }
