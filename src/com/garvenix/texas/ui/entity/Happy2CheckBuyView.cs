@@ -114,6 +114,7 @@ namespace com.garvenix.texas.ui.entity
 
             cur_canBuy_nums = System.Math.Min((maxCanBuyNums - haveBuyNums), canBuyNums);
             cur_canBuy_nums = System.Math.Min(item.CurAllNums - item.CurNums, cur_canBuy_nums);
+            cur_canBuy_nums = System.Math.Max(0L, cur_canBuy_nums);
 
             if (userBean < 10)
             {
