@@ -34,6 +34,7 @@ namespace com.garvenix.texas.ui.entity
 			m_user_uuid=null;
 			m_win_ticket=null;
 			m_award_type=null;
+			m_wStatus=0;
 			try{
 				this.m_status=Convert.ToString(info["status"]);
 				this.m_name=Convert.ToString(info["name"]);
@@ -54,7 +55,8 @@ namespace com.garvenix.texas.ui.entity
 				}
 				if(info.ContainsKey("awards")){
 					Hashtable awards=info["awards"] as Hashtable;
-					m_award_type= awards["action"] as string;
+					if(awards!=null)
+						m_award_type= awards["action"] as string;
 				}
 				
 				updateImage();
