@@ -86,6 +86,8 @@ namespace com.garvenix.texas.ui.entity
 				if(info.ContainsKey("awardTime")){
 					this.m_award_time= Convert.ToInt64(info["awardTime"]);
 				}
+				m_user_uuid=null;
+				m_user_name=null;
 				if(info.ContainsKey("winner")){
 					Hashtable winner =info["winner"] as Hashtable;
 					if(winner!=null){
@@ -233,7 +235,7 @@ namespace com.garvenix.texas.ui.entity
 			this.ui_time_last30.text=string.Empty;
 
 			string user=string.IsNullOrEmpty(this.m_user_name)?"???":this.m_user_name;
-			if(!string.IsNullOrEmpty(this.m_user_name)){
+			if(!string.IsNullOrEmpty(this.m_user_name) && !string.IsNullOrEmpty(this.m_user_uuid)){
 				user+=string. Format(" (ID:{0})",this.m_user_uuid.Substring(0,this.m_user_uuid.Length-4)+"**"+m_user_uuid.Substring(this.m_user_uuid.Length-2));
 			}
 			this.ui_item_winner.text=user;
