@@ -355,7 +355,7 @@ namespace com.garvenix.texas.ui.entity{
 					HappyRoomList data = roomLists[i];
 					HappyRoomList item = roomLists[i];
 					time = (long)7200 *1000 - time; //剩余时间
-					if(time >= 0 && time < 7200 * 1000){
+					if(counts[i] > 0 && time >= 0 && time < 7200 * 1000){
 						//2小时时间
 
 						if(time< 10*60 *1000){
