@@ -66,7 +66,6 @@ namespace com.garvenix.texas.ui.entity
 			var desc = string.Format (msg, max);
 			var con = val + "/" + max;
 			if(!this.gameObject.activeSelf){
-				bAllCompleted = false;
 				this.gameObject.SetActive(true);
 			}
 				
@@ -91,6 +90,7 @@ namespace com.garvenix.texas.ui.entity
             {
                 m_CanvasGroup.DOKill();
                 m_CanvasGroup.DOFade(1, 0.35f);
+				CancelInvoke("hideCanvasGroup");
 				Invoke("hideCanvasGroup",10);
             }
         }
