@@ -139,7 +139,7 @@ namespace com.garvenix.texas.ui.entity
                         {
                             EventTriggerListener.unactionLock = true;
                         }
-                        if (dy > Screen.width / 4)
+                        if (dy > Screen.height / 4)
                         {
                             bActioned = false;
 
@@ -178,7 +178,7 @@ namespace com.garvenix.texas.ui.entity
                     {
                         EventTriggerListener.unactionLock = true;
                     }
-                    if (dy > Screen.width / 4)
+                    if (dy > Screen.height / 4)
                     {
                         bActioned = false;
 
@@ -368,6 +368,7 @@ namespace com.garvenix.texas.ui.entity
                     if (pos < list6.Count)
                     {
                         lists[i].gameObject.SetActive(true);
+                        this.navigator.keyMap.deBan(i);
                         LeisureRoom room = list6[pos];
                         LeisureItemInfo mItem = lists[i].gameObject.GetComponent<LeisureItemInfo>();
                         mItem.init(room, 6);
@@ -387,6 +388,7 @@ namespace com.garvenix.texas.ui.entity
                     if (pos < list9.Count)
                     {
                         lists[i].gameObject.SetActive(true);
+                        this.navigator.keyMap.deBan(i);
                         LeisureRoom r = list9[i - 4];
                         LeisureItemInfo mItem = lists[i].gameObject.GetComponent<LeisureItemInfo>();
                         mItem.init(r, 9);
