@@ -809,7 +809,7 @@ namespace com.garvenix.texas.ui.entity
             {
                 // 发完了第四张，第五张
                 initView(1);
-                setCostMsg(nextCardCost[0].ToString() + "再来一张");
+                if (nextCardCost != null) setCostMsg(nextCardCost[0].ToString() + "再来一张");
                 string tip = (curSytle == 10 ? "您的牌型是:" : "恭喜您获得牌型:")+ "<color='#00ff00'>" + Card.getCardType(curSytle) + "</color>";
                 if (curAwardInfo != string.Empty)
                 {
@@ -827,7 +827,7 @@ namespace com.garvenix.texas.ui.entity
             {
                 // 发完了第五张，第六张
                 initView(1);
-                setCostMsg(nextCardCost[1].ToString() + "再来一张");
+                if (nextCardCost != null) setCostMsg(nextCardCost[1].ToString() + "再来一张");
                 string tip = (curSytle == 10 ? "您的牌型是:" : "恭喜您获得牌型:") + "<color='#00ff00'>" + Card.getCardType(curSytle) + "</color>";
                 if (curAwardInfo != string.Empty)
                 {
