@@ -55,8 +55,8 @@ namespace com.garvenix.texas.ui.entity
             qrcode_url = null;
             if (Regex.IsMatch(info.content, @"<qrcode>.*</qrcode>"))
             {
-                string strQrcode = Regex.Replace(info.content, @".*<qrcode>", string.Empty);
-                strQrcode = Regex.Replace(strQrcode, @"</qrcode>.*", string.Empty);
+                string strQrcode = Regex.Replace(info.content, @".*<qrcode>", string.Empty, RegexOptions.Singleline);
+                strQrcode = Regex.Replace(strQrcode, @"</qrcode>.*", string.Empty, RegexOptions.Singleline);
                 Debug.Log("qrcode:" + strQrcode);
 
                 if (PublishConfig.bMobilePlatform)
