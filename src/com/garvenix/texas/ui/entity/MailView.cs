@@ -162,6 +162,7 @@ public class MailView  : MonoBehaviour {
 		} else {
 			totalScrollbarNums = nums;
 			ui_scrollbar.size = (float)view_item_nums / (float)nums;
+			ui_scrollbar.onValueChanged.RemoveAllListeners ();
 			ui_scrollbar.onValueChanged.AddListener ((v) => {
 				if(bUpdatedByKey) {
 					bUpdatedByKey = false;
@@ -418,7 +419,7 @@ public class MailView  : MonoBehaviour {
 	void deleteMailItem(List<int> list)
 	{
 		Debug.Log ("deleteMailItem ..."+list.Count);
-		if (mailInfoView.gameObject.activeSelf && list.Contains(mailInfoView.mailInfo.mid)) {
+		if (mailInfoView.gameObject.activeSelf && list.Exists(i => navigator.singleSelect.list[i].gameObject.GetComponent<MailItem>().mailInfo.mid == mailInfoView.mailInfo.mid)) {
 			mailInfoView.gameObject.SetActive (false);
 		}
 
