@@ -658,6 +658,7 @@ namespace com.garvenix.texas.ui.entity{
 				if(index > 9){
 					m_Scrollbar.size = 9f / index;
 					max_position_y = (index - 9) * scrollBarDy;
+					m_Scrollbar.onValueChanged.RemoveAllListeners();
 					m_Scrollbar.onValueChanged.AddListener(delegate(float v){
 						if(m_Scrollbar.size == 1){
 							return;
