@@ -93,7 +93,7 @@ namespace com.garvenix.texas.ui.entity
             }
             else
             {
-                OnPointDown(null);
+                OnPointUp(null);
             }
         }
     }
