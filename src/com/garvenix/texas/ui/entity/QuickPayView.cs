@@ -340,6 +340,10 @@ namespace com.garvenix.texas.ui.entity
                 List<LeisureRoom> list = LeisureManager.getInstance().roomList9;
                 if (list == null)
                 {
+                    if (callback != null)
+                    {
+                        callback(false);
+                    }
                     return;
                 }
                 for (int i = 0; i < list.Count; ++i)
