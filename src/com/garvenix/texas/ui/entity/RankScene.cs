@@ -219,7 +219,10 @@ namespace com.garvenix.texas.ui.entity
 						}
 					}
 
-					m_RankScene.switchTab(m_RankScene.tabIndex);
+					if(m_RankScene.tabSelectIndex == -1)
+					{
+						m_RankScene.switchTab(m_RankScene.tabIndex);
+					}
 					m_RankScene.doGetRank();
 					return true;
 				}
@@ -401,6 +404,10 @@ namespace com.garvenix.texas.ui.entity
 			}
 
 			string[] titles = new string[]{"金币","休闲分","竞技分","欢乐分"};
+			col1.FindChild("11").GetComponent<Text>().text = string.Empty;
+			col2.FindChild("11").GetComponent<Text>().text = "暂无";
+			col3.FindChild("11").GetComponent<Text>().text = "0";
+			col0.FindChild(3 + string.Empty).GetComponent<Text>().text = index < titles.Length ? titles[index] : DataGlobal.activityTitle;
 			switch(index)
 			{
 			case 0:
