@@ -207,7 +207,7 @@ namespace com.garvenix.texas.ui.entity
                 tim = 0.1f;
             }
             ui_p2.localPosition = p2OriginPos;
-            ui_p2.DOLocalMoveY(p1OriginPos.y - itemDy * 6, tim * 6).SetEase(Ease.Linear).OnComplete(() => {
+            ui_p2.DOLocalMoveY(p2OriginPos.y - itemDy * 6, tim * 6).SetEase(Ease.Linear).OnComplete(() => {
                 p2RunRep(index, times);
             });
         }
