@@ -527,9 +527,9 @@ namespace com.garvenix.texas.ui.entity
 				TouchTalkView.show(kissCost);
 				return;
 			}
+			TalkView.kissCost = kissCost;
 			if (m_TalkView == null)
 			{
-				TalkView.kissCost = kissCost;
 				DialogGlobal.showTalkView();
 			}
 			else
@@ -612,6 +612,11 @@ namespace com.garvenix.texas.ui.entity
 				if (needCoins > DataGlobal.player.coins)
 				{
 					DialogGlobal.toast("您的金币不足!", false, 3f);
+					if (m_TalkView != null)
+					{
+						m_TalkView.curTick = DateTime.Now.Ticks;
+						m_TalkView.bIsCD = false;
+					}
 					return;
 				}
 			}
