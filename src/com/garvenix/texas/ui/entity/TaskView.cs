@@ -337,6 +337,11 @@ public class TaskView: MonoBehaviour{
 														}
 												}
 										});
+								} else {
+										totalAwardNums--;
+										if(awardIndex==totalAwardNums && m_sprite_list.Count>0){
+												showCoins();
+										}
 								}
 						}
 
