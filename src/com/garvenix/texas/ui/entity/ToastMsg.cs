@@ -16,6 +16,8 @@ namespace com.garvenix.texas.ui.entity {
 			
 		}
 
+		void OnDestroy(){ onDestroy(); }
+
 		void onDestroy(){
 			if(onDestroyListener!=null){
 				onDestroyListener.Invoke();
