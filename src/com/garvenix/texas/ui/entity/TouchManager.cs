@@ -174,8 +174,8 @@ namespace com.garvenix.texas.ui.entity
                     Vector3 mCanvasScale = maxListener.transform.root.localScale;
                     mRect.width *= mLocalScale.x * mCanvasScale.x;
                     mRect.height *= mLocalScale.y * mCanvasScale.y;
-                    mRect.x = mPos.x - mRect.width / 2;
-                    mRect.y = mPos.y - mRect.height / 2;
+                    mRect.x = mPos.x - mRect.width * mTrans.pivot.x;
+                    mRect.y = mPos.y - mRect.height * mTrans.pivot.y;
                     if (mRect.Contains(point) == maxListener.bContain)
                     {
                         if (maxListener.listener != null)
@@ -233,6 +233,10 @@ namespace com.garvenix.texas.ui.entity
             if (mListener == null)
             {
                 mListener = obj.AddComponent<TouchListener>();
+            }
+            else
+            {
+                removeListener(mListener);
             }
             mListener.listener = onTouchCallback;
             mListener.priority = level;
