@@ -198,6 +198,7 @@ namespace com.garvenix.texas.ui.entity
             float width = label.preferredWidth;
             Vector2 size = background.gameObject.GetComponent<RectTransform>().sizeDelta;
             background.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(width + 30, size.y);
+            ui_dealer.DOKill();
             ui_dealer.localScale = Vector3.zero;
             ui_dealer.DOScale(Vector3.one, 0.6f).OnComplete(()=>{
                 if (kiss) {
