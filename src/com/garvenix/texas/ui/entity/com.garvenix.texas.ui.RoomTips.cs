@@ -170,6 +170,7 @@ namespace com.garvenix.texas.ui.entity
         {
             if (m_instance != null)
             {
+                curSelected = index;
                 m_instance.updateStatus(index);
             }
             else
