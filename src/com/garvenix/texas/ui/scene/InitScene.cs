@@ -16,6 +16,7 @@ namespace com.garvenix.texas.ui.scene
         private List<string> m_logos;
         private int m_index;
         private UnityEngine.UI.Image m_last_image;
+        private bool m_update_started = false;
 
 		public UnityEngine.UI.Slider m_Slider;
 		public UnityEngine.UI.Text m_text;
@@ -217,10 +218,10 @@ namespace com.garvenix.texas.ui.scene
                 String[] ns = newVer.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);  
                 String[] ys = oldVer.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);  
                 bool res = false;  
-                for (int i = 0; i < Math.Min(ns.Length, ys.Length); i++)  
+                for (int i = 0; i < Math.Max(ns.Length, ys.Length); i++)  
                 {
-                    int n = Convert.ToInt32(ns[i]);
-                    int y = Convert.ToInt32(ys[i]);
+                    int n = i < ns.Length ? Convert.ToInt32(ns[i]) : 0;
+                    int y = i < ys.Length ? Convert.ToInt32(ys[i]) : 0;
                     if (n > y)
                     {
                         res = true;
@@ -258,6 +259,8 @@ namespace com.garvenix.texas.ui.scene
         void checkUpdate()
         {
             CancelInvoke("checkUpdate");
+            if (m_update_started) { return; }
+            m_update_started = true;
             if (m_login_bar != null)
             {
                 m_login_bar.SetActive(true);
