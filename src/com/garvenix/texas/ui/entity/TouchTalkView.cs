@@ -226,9 +226,9 @@ namespace com.garvenix.texas.ui.entity
 
         public static void show(long kissCost = 0)
         {
+            TouchTalkView.kissCost = kissCost;
             if (m_TouchTalkView == null)
             {
-                TouchTalkView.kissCost = kissCost;
                 DialogGlobal.showTouchTalkView();
             }
             else
@@ -315,6 +315,10 @@ namespace com.garvenix.texas.ui.entity
                 }
                 if (price > DataGlobal.player.coins) {
                     DialogGlobal.toast("您的金币不足!");
+                    if (m_TouchTalkView != null) {
+                        m_TouchTalkView.CancelInvoke("cleanCD");
+                        m_TouchTalkView.bIsCD = false;
+                    }
                     return;
                 }
             }
