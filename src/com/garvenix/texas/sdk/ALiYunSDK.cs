@@ -43,9 +43,10 @@ namespace com.garvenix.texas.sdk
 		
 		public void login()
 		{
-			AndroidJavaClass classAndroid = new AndroidJavaClass(PublishConfig.PACKAGE_NAME);
-			AndroidJavaObject objActivity = classAndroid.GetStatic<AndroidJavaObject>("m_instance");
-			objActivity.Call("loginWidthAliyun");
+			using (AndroidJavaClass classAndroid = new AndroidJavaClass(PublishConfig.PACKAGE_NAME))
+			using (AndroidJavaObject objActivity = classAndroid.GetStatic<AndroidJavaObject>("m_instance")){
+				objActivity.Call("loginWidthAliyun");
+			}
 		}
 		
 		public void changeAccount()

@@ -42,9 +42,10 @@ namespace com.garvenix.texas.sdk{
 			hideLoginView(true);
 			//这里先调用乐视的库
 			if(Application.platform == RuntimePlatform.Android){
-				AndroidJavaClass jc = new AndroidJavaClass(PublishConfig.PACKAGE_NAME);
-				AndroidJavaObject instance = jc.GetStatic<AndroidJavaObject>("m_instance");
-				instance.Call("startLoginLetv");
+				using (AndroidJavaClass jc = new AndroidJavaClass(PublishConfig.PACKAGE_NAME))
+				using (AndroidJavaObject instance = jc.GetStatic<AndroidJavaObject>("m_instance")){
+					instance.Call("startLoginLetv");
+				}
 			}
 			else{
 				onGustButtonClicked();
