@@ -353,7 +353,7 @@ namespace com.garvenix.texas.net
         public static string uncode(String str)
         {
             String outStr = String.Empty;
-            var reg = new System.Text.RegularExpressions.Regex("(?i)//u([0-9a-f]{4})");
+            var reg = new System.Text.RegularExpressions.Regex("(?i)\\\\u([0-9a-f]{4})");
             outStr = reg.Replace(str, m1 => ((Char)Convert.ToInt32(m1.Groups[1].Value, 16)).ToString());
             return outStr;
         }
