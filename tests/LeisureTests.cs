@@ -22,7 +22,8 @@ namespace Tests
             Assert.True(run.WaitForScreen(scene, text, seconds), text + "\n" + run.Screen());
         }
 
-        // The leisure picker lists the server's rooms (its right advert tile runs its own event); OK on the first
+        // The leisure picker lists the server's rooms, their carry limits past the int range and just under a unit
+        // shown rounded down (its right advert tile runs its own event); OK on the first
         // nine-seat card seats the player at that room's table, where the online reward of a normal table is paid when
         // its minutes are up, the bar showing the next stage until the last is paid.
         [Fact]
@@ -30,10 +31,17 @@ namespace Tests
         {
             using (GameRun run = new GameRun())
             {
-                lock (run.Server.Game) run.Server.Game.Cfg["online"] = JsonNode.Parse("[[0, 500], [1, 1000]]");
+                lock (run.Server.Game)
+                {
+                    run.Server.Game.Cfg["online"] = JsonNode.Parse("[[0, 500], [1, 1000]]");
+                    run.Server.Game.Room(203)["max"] = 99999999L;
+                    run.Server.Game.Room(204)["max"] = 2999999999L;
+                }
                 GameServer.User u = ToHall(run);
                 Keys(run, "right,enter");
                 Expect(run, "hall", "list[4]/ui_cihps/ui_cihps: 盲注：50/100");
+                Expect(run, "hall", "list[6]/ui_maxCoins/ui_maxCoins: 9999.99万");
+                Expect(run, "hall", "list[7]/ui_maxCoins/ui_maxCoins: 29.99亿");
                 Thread.Sleep(1000);
                 int from = run.Output.Length;
                 Keys(run, "right,enter");
