@@ -31,12 +31,16 @@ namespace Tests
             }
         }
 
-        // The server offers a hot update: its files land in the persistent folder before the login screen.
-        [Fact]
-        public void HotUpdateDownloadsTheServersFiles()
+        // The server offers a hot update: its files land in the persistent folder before the login screen, also when
+        // its version only adds a part to the installed one.
+        [Theory]
+        [InlineData("1.0.1.1")]
+        [InlineData("1.0.0.2016012001.1")]
+        public void HotUpdateDownloadsTheServersFiles(string version)
         {
             using (GameRun run = new GameRun(setup: s => s.Update = true))
             {
+                lock (run.Server.Game) run.Server.Game.Cfg["updateVersion"] = version;
                 Assert.True(run.WaitFor("GeneralSDK showLoginView", 40), run.Output);
                 Assert.Contains("COMPLETE ", run.Output);
                 string file = System.IO.Path.Combine("Resources", "hotupdate.txt");
