@@ -164,11 +164,13 @@ namespace com.garvenix.texas.ui.entity
 							this.ui_button.SetActive(false);
 						}
 						//中奖码排到最前面
-						int m_win_tk=string.IsNullOrEmpty(this.m_win_ticket)?0:Convert.ToInt32(this.m_win_ticket);
-						for(int i=0;!string.IsNullOrEmpty(this.m_win_ticket) && this.m_tickets!=null && i<this.m_tickets.Count;i++){
-							if(Convert.ToInt32(this.m_tickets[i])==m_win_tk && i!=0){
-								this.m_tickets.RemoveAt(i);
-								this.m_tickets.Insert(0,m_win_tk);
+						if(!string.IsNullOrEmpty(this.m_win_ticket) && this.m_tickets!=null){
+							int m_win_tk=Convert.ToInt32(this.m_win_ticket);
+							for(int i=0;i<this.m_tickets.Count;i++){
+								if(Convert.ToInt32(this.m_tickets[i])==m_win_tk && i!=0){
+									this.m_tickets.RemoveAt(i);
+									this.m_tickets.Insert(0,m_win_tk);
+								}
 							}
 						}
 					}

@@ -168,14 +168,10 @@ namespace com.garvenix.texas.ui.entity
 
         public static void updateSelected(int index)
         {
+            curSelected = index;
             if (m_instance != null)
             {
-                curSelected = index;
                 m_instance.updateStatus(index);
-            }
-            else
-            {
-                curSelected = index;
             }
         }
 
