@@ -514,6 +514,13 @@ public class UpdateManager
         if (index >= totalFileNums)
         {
             Debug.Log("down file completed");
+            string badFile = findBadFile(files, filesmd5);
+            if (badFile != null)
+            {
+                if (EventListener != null)
+                    EventListener(UpdateManager.UpdateEvent.DOWN_FILE_ERROR, badFile);
+                return;
+            }
             files.Add(projectManifestFile);
             removeOldFile(files);
             if (EventListener != null)
@@ -585,6 +592,21 @@ public class UpdateManager
         {
             Directory.CreateDirectory(filePath);
         }
+    }
+
+    //下载的临时文件与清单的md5不符时删掉它并返回其文件名
+    private string findBadFile(List<string> files, List<string> filesmd5)
+    {
+        for (int i = 0; i < files.Count; i++)
+        {
+            string tempFile = saveResPath.Replace("\\", "/").TrimEnd('/') + "/" + files[i] + ".temp";
+            if (!File.Exists(tempFile) || !string.Equals(Util.EncodeMd5(File.ReadAllBytes(tempFile)), filesmd5[i], StringComparison.OrdinalIgnoreCase))
+            {
+                File.Delete(tempFile);
+                return files[i];
+            }
+        }
+        return null;
     }
 
     //移除不用的旧资源文件
@@ -685,6 +707,7 @@ public class UpdateManager
                 if (totalFiles == 0)
                 {
                     m_files = files;
+                    m_filesmd5 = filesmd5;
                     m_totalFilesSize = totalFilesSize;
                     m_dFiles = dFiles;
 
@@ -712,6 +735,13 @@ public class UpdateManager
             if (completed_nums == m_dFiles.Count)
             {
                 Debug.Log("startDownBuyDownloadFiles down file completed");
+                string badFile = findBadFile(m_files, m_filesmd5);
+                if (badFile != null)
+                {
+                    if (EventListener != null)
+                        EventListener(UpdateManager.UpdateEvent.DOWN_FILE_ERROR, badFile);
+                    return;
+                }
                 m_files.Add(projectManifestFile);
                 removeOldFile(m_files);
                 if (EventListener != null)
@@ -865,6 +895,7 @@ public class UpdateManager
     //总文件大小
     private long m_totalFilesSize = 0;
     private List<string> m_files;
+    private List<string> m_filesmd5;
     private List<DownloadFile> m_dFiles;
     public JsonData remoteManifestConfig;
 }
