@@ -143,7 +143,8 @@ namespace Tests
             return (long)Call(t, "getCurrentRaise");
         }
 
-        // Seats are drawn relative to the player's: his is Role0 and the others follow clockwise.
+        // Seats are drawn relative to the player's: his is Role0 and the others follow clockwise. A watcher without a
+        // seat (-1) has seat 8 at Role0 and no rank of his own.
         [Fact]
         public void SeatsTurnSoThePlayersOwnIsRole0()
         {
@@ -153,11 +154,14 @@ namespace Tests
             Assert.Contains("Roles/Role2/nick/nick: bot5\n", screen);
             Assert.Contains("Roles/Role7/nick/nick: bot1\n", screen);
             Assert.Equal(8, Call(t, "getSit", 2));
+            DataGlobal.player.sit = -1;
+            Assert.Equal(0, Call(t, "getSit", 8));
+            Assert.Equal(0, Call(t, "getMyRank"));
         }
 
         // Facing a raise to 1500 over a 500 big blind, OK alone calls 1000, each step adds half a big blind over the
         // minimum re-raise (to 2500), and past the last step the whole stack goes in. After the flop the first step
-        // bets one big blind.
+        // bets one big blind. A stack of more steps than a short holds still ends all-in.
         [Fact]
         public void RaiseStepsStartAtTheMinimumRaiseAndEndAllIn()
         {
@@ -178,6 +182,11 @@ namespace Tests
             t.handleData(CMDType.GAME, "9", "", H("uid", 1000L, "time", 15000, "nextLimit", 500L, "pots", Seats(), "bets", Seats((3, 1500L), (5, 1500L))));
             Assert.Equal(500L, Raise(t, 1));
             Assert.Equal(750L, Raise(t, 2));
+
+            t.handleData(CMDType.GAME, "2", "", H("date", "20261218", "count", 2L, "coins", Seats((3, 10000000L), (5, 19750L)), "bet", 500L,
+                "cardType", 10, "pots", Seats((3, 500L), (5, 250L)), "button", 5, "players", Seats((3, 2), (5, 2)), "cards", new ArrayList { 65, 66 }));
+            t.handleData(CMDType.GAME, "9", "", H("uid", 1000L, "time", 15000, "nextLimit", 500L, "pots", Seats((3, 500L), (5, 250L)), "bets", Seats()));
+            Assert.Equal(10000000L, Raise(t, 40000));
         }
 
         // The street's bets fly into the pots the server names: the main pot (index -1) in Pot8, side pots by index.

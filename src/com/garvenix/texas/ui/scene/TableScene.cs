@@ -590,6 +590,10 @@ namespace com.garvenix.texas.ui.scene
 			Array.Sort<long>(array);
 			Array.Reverse(array);
 			Player playerInfo2 = this.getPlayerInfo(DataGlobal.player.sit);
+			if (playerInfo2 == null)
+			{
+				return 0;
+			}
 			long num = playerInfo2.coins + this.getBet(DataGlobal.player.sit);
 			for (int j = 0; j < this.MAX_SIT; j++)
 			{
@@ -1184,7 +1188,7 @@ namespace com.garvenix.texas.ui.scene
 			{
 				num2 = this.MAX_SIT + num2;
 			}
-			return num2;
+			return num2 % this.MAX_SIT;
 		}
 
 		private void initSit(Hashtable sitData)
@@ -2318,7 +2322,7 @@ namespace com.garvenix.texas.ui.scene
 			}
 			this.raiseBaseBet = num;
 			this.raiseRange = playerInfo.coins - num;
-			this.raiseStepMax = Convert.ToInt16(Mathf.Ceil((float)(this.raiseRange / (this.bigBet / 2L)))) - 1;
+			this.raiseStepMax = Convert.ToInt32(Mathf.Ceil((float)(this.raiseRange / (this.bigBet / 2L)))) - 1;
 			if (this.raiseStepMax < 0)
 			{
 				this.raiseStepMax = 0;
