@@ -146,16 +146,26 @@ namespace Tests
         }
 
         // The game's frame (len, cmd, two zero ids, msgpack with version and channel) as the server reads it, and the
-        // server's frames (two in one packet, one split over two) as the game's queue receives them.
-        [Fact]
-        public void SocketGlobalFramesMessagesBothWays()
+        // server's frames (two in one packet, one split over two) as the game's queue receives them, over IPv4 and
+        // IPv6; a refused connection before leaves the game disconnected and free to connect again.
+        [Theory]
+        [InlineData("127.0.0.1")]
+        [InlineData("::1")]
+        public void SocketGlobalFramesMessagesBothWays(string host)
         {
             typeof(PublishConfig).GetField("proxy", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            TcpListener l = new TcpListener(IPAddress.Parse(host), 0);
             l.Start();
-            PConfigs.SOCKET_IP = "127.0.0.1";
+            PConfigs.SOCKET_IP = host;
             PConfigs.SOCKET_PORT = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
             SocketGlobal.init(new MessagePack());
+            Assert.True(SocketGlobal.reconnect());
+            Thread.Sleep(500);
+            Assert.True(DataGlobal.isDisconnected);
+            l = new TcpListener(IPAddress.Parse(host), 0);
+            l.Start();
+            PConfigs.SOCKET_PORT = ((IPEndPoint)l.LocalEndpoint).Port;
             Assert.True(SocketGlobal.reconnect());
             using (Socket peer = l.AcceptSocket())
             {

@@ -120,7 +120,7 @@ namespace com.garvenix.texas.net
             IPAddress IPaddress = IPInfo[0];
             // 判断ip类型
             bool IPIsV6 = (IPaddress.AddressFamily == AddressFamily.InterNetworkV6);
-            socket = new Org.Mentalis.Network.ProxySocket.ProxySocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            socket = new Org.Mentalis.Network.ProxySocket.ProxySocket(IPIsV6 && PublishConfig.GetProxy == null ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             socket.ProxyType = Org.Mentalis.Network.ProxySocket.ProxyTypes.None; //默认不用代理
             if (PublishConfig.GetProxy != null)
             {
@@ -176,7 +176,14 @@ namespace com.garvenix.texas.net
             {
                 Debug.Log("not connected");
                 DataGlobal.isDisconnected = true;
-                socket.EndConnect(asyncConnect);
+                try
+                {
+                    socket.EndConnect(asyncConnect);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log(e.ToString());
+                }
             }
             else
             {
