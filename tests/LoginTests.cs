@@ -160,5 +160,19 @@ namespace Tests
                 }
             }
         }
+
+        // The account calls post their forms through the box's proxy; a value with a space, '+' and Chinese arrives whole.
+        [Fact]
+        public void ProxyPostSendsTheFormsValuesWhole()
+        {
+            GameServer.Server server = new GameServer.Server();
+            server.Start(0, 0, System.IO.Directory.CreateTempSubdirectory("texas-").FullName);
+            System.Threading.ManualResetEventSlim done = new System.Threading.ManualResetEventSlim();
+            com.garvenix.texas.net.HttpWebRequestProxy.postWithProxy("http://texas-server.texas-games.example/reg",
+                new Dictionary<string, string> { { "a", "游客 1+1" }, { "t", "device" } }, r => done.Set(), "127.0.0.1", server.HttpPort);
+            Assert.True(done.Wait(10000));
+            lock (server.Game) Assert.Equal("游客 1+1", server.Game.Store.acc.Keys.Single());
+            server.Stop();
+        }
     }
 }

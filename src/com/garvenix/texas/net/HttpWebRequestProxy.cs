@@ -148,7 +148,7 @@ namespace com.garvenix.texas.net
                                 postDataStr = string.Empty;
                             }
 
-                            postDataStr += (item.Key + "=" + item.Value);
+                            postDataStr += (item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
                     }
 
@@ -225,7 +225,7 @@ namespace com.garvenix.texas.net
                                 postDataStr = string.Empty;
                             }
 
-                            postDataStr += (item.Key + "=" + item.Value);
+                            postDataStr += (item.Key + "=" + WebUtility.UrlEncode(item.Value));
                         }
                     }
 
@@ -296,7 +296,7 @@ namespace com.garvenix.texas.net
                     {
                         using (BinaryReader reader = new BinaryReader(stream, Encoding.GetEncoding("utf-8")))
                         {
-                            byte[] res = reader.ReadBytes(length);
+                            byte[] res = length < 0 ? readToEnd(stream) : reader.ReadBytes(length);
                             File.WriteAllBytes(filepath, res);
                             result = true;
                         }
@@ -323,6 +323,13 @@ namespace com.garvenix.texas.net
             thread.Start();
         }
 
+        private static byte[] readToEnd(Stream stream)
+        {
+            MemoryStream ms = new MemoryStream();
+            stream.CopyTo(ms);
+            return ms.ToArray();
+        }
+
         public static void down(string url, string saveDir, Action<bool> cb = null)
         {
             Thread thread = new Thread(new ThreadStart(() =>
@@ -344,7 +351,7 @@ namespace com.garvenix.texas.net
                     {
                         using (BinaryReader reader = new BinaryReader(stream, Encoding.GetEncoding("utf-8")))
                         {
-                            byte[] res = reader.ReadBytes(length);
+                            byte[] res = length < 0 ? readToEnd(stream) : reader.ReadBytes(length);
                             File.WriteAllBytes(filepath, res);
                             result = true;
                         }
