@@ -202,6 +202,10 @@ public class FileUtil: MonoBehaviour{
 				    case com.garvenix.texas.net.DownloadFile.EventSytle.DOWNLOAD_COMPLETE:
 					RunOnU3dThread.run (() => {
 						isUrlOnDowning.Remove (url);
+						string saved = persistentDataPath + System.IO.Path.DirectorySeparatorChar + url.Substring(url.LastIndexOf("/") + 1);
+						if (es != com.garvenix.texas.net.DownloadFile.EventSytle.DOWNLOAD_ERROR && saved != filename) {
+							System.IO.File.Copy (saved, filename, true);
+						}
 					});
 					break;
 				    default:
@@ -264,6 +268,10 @@ public class FileUtil: MonoBehaviour{
 	public void download(string url, Action<WWW> cb){
 		Debug.LogError("download:"+url);
 		if (!url.StartsWith ("http://")) {
+			if(cb != null)
+			{
+				cb(null);
+			}
 			return;
 		}
 
@@ -435,7 +443,7 @@ public class FileUtil: MonoBehaviour{
 			int pos = filename.LastIndexOf("/");
 			string fname = filename.Substring(pos+1,filename.Length-pos-1);
 			fname = persistentDataPath + System.IO.Path.DirectorySeparatorChar + fname;
-			if(System.IO.File.Exists(fname)){
+			if(System.IO.File.Exists(fname) || isUrlOnDowning.ContainsKey(filename)){
 				if(isUrlOnDowning.ContainsKey(filename)){
 					Debug.LogError("isUrlOnDowning:"+filename);
 					StartCoroutine(waitingDownedThenLoaded(filename, (w)=>{
@@ -476,7 +484,7 @@ public class FileUtil: MonoBehaviour{
 				}
 			}else{
 				download(filename, (w)=>{
-					if(w != null){
+					if(w != null && System.IO.File.Exists(fname)){
 						this.loadfile<T>(filename, cb);
 					}
 				});
@@ -516,6 +524,9 @@ public class FileUtil: MonoBehaviour{
 						Sprite sp = Resources.Load<Sprite>(filename);
 						cb((T)Convert.ChangeType(sp, typeof(T)));
 
+					}else if(typeof(T).Equals(typeof(string))){
+						TextAsset ta = Resources.Load<TextAsset>(filename);
+						cb((T)Convert.ChangeType(ta.text, typeof(T)));
 					}else{
 						UnityEngine.Object obj = Resources.Load(filename);
 						cb((T)Convert.ChangeType(obj, typeof(T)));
