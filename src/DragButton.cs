@@ -73,7 +73,7 @@ public class DragButton : MonoBehaviour ,IPointerDownHandler, IPointerUpHandler,
 	{
 		Vector3 localPos = rectTransform.localPosition;
 		float x = localPos.x;
-		float percnet = (x - -95f)  / 360f ;
+		float percnet = (x - -95f)  / 360f * 100f;
 		return percnet;
 	}
 }

@@ -846,7 +846,7 @@ namespace com.garvenix.texas.ui.entity
 
 							if(default_cur>2)
 							{
-								navigator1.ActiveDelegates[default_cur]();
+								navigator1.hoverDelegates[default_cur]();
 							}
 							
 						}else

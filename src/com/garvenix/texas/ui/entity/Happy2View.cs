@@ -781,6 +781,7 @@ namespace com.garvenix.texas.ui.entity
 			this.m_subUpDir.gameObject.SetActive (true);
 
 			CancelInvoke ("roopGetHappyHistoryList");
+			InvokeRepeating ("roopGetHappyHistoryList", CONFIG_HISTORY_UPDATE_TIME, CONFIG_HISTORY_UPDATE_TIME); // get happy buy history.
 		}
 
 		private const int PAGESIZE = 4;
