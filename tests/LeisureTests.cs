@@ -67,6 +67,8 @@ namespace Tests
             using (GameRun run = new GameRun())
             {
                 GameServer.User u = ToHall(run);
+                long bean;
+                lock (run.Server.Game) bean = u.bean; // Saturday's check-in adds 5
                 Keys(run, "down,enter");
                 Expect(run, "hall", "ui_happy2(Clone)");
                 Thread.Sleep(1500);
@@ -87,7 +89,7 @@ namespace Tests
                 Expect(run, "hall", "sub_Navigator/singleSelect/singleSelect/list/list[0]/ui_item_name/ui_item_name: 10万金币");
                 run.Send("enter");
                 Expect(run, "hall", "ui_ticket_nums: 10000001 10000002");
-                lock (run.Server.Game) Assert.Equal(100 + 20 - 20, u.bean);
+                lock (run.Server.Game) Assert.Equal(bean + 20 - 20, u.bean);
             }
         }
 
