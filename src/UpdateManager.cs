@@ -514,13 +514,8 @@ public class UpdateManager
         if (index >= totalFileNums)
         {
             Debug.Log("down file completed");
-            string badFile = findBadFile(files, filesmd5);
-            if (badFile != null)
-            {
-                if (EventListener != null)
-                    EventListener(UpdateManager.UpdateEvent.DOWN_FILE_ERROR, badFile);
+            if (!checkFilesMd5(files, filesmd5))
                 return;
-            }
             files.Add(projectManifestFile);
             removeOldFile(files);
             if (EventListener != null)
@@ -594,8 +589,8 @@ public class UpdateManager
         }
     }
 
-    //下载的临时文件与清单的md5不符时删掉它并返回其文件名
-    private string findBadFile(List<string> files, List<string> filesmd5)
+    //下载的临时文件与清单的md5不符时删掉它并报告下载错误
+    private bool checkFilesMd5(List<string> files, List<string> filesmd5)
     {
         for (int i = 0; i < files.Count; i++)
         {
@@ -603,10 +598,12 @@ public class UpdateManager
             if (!File.Exists(tempFile) || !string.Equals(Util.EncodeMd5(File.ReadAllBytes(tempFile)), filesmd5[i], StringComparison.OrdinalIgnoreCase))
             {
                 File.Delete(tempFile);
-                return files[i];
+                if (EventListener != null)
+                    EventListener(UpdateManager.UpdateEvent.DOWN_FILE_ERROR, files[i]);
+                return false;
             }
         }
-        return null;
+        return true;
     }
 
     //移除不用的旧资源文件
@@ -735,13 +732,8 @@ public class UpdateManager
             if (completed_nums == m_dFiles.Count)
             {
                 Debug.Log("startDownBuyDownloadFiles down file completed");
-                string badFile = findBadFile(m_files, m_filesmd5);
-                if (badFile != null)
-                {
-                    if (EventListener != null)
-                        EventListener(UpdateManager.UpdateEvent.DOWN_FILE_ERROR, badFile);
+                if (!checkFilesMd5(m_files, m_filesmd5))
                     return;
-                }
                 m_files.Add(projectManifestFile);
                 removeOldFile(m_files);
                 if (EventListener != null)
